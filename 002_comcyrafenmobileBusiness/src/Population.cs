@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace com.cyrafen.mobile.Business
+{
+    /// <summary>
+    /// Population figures for a city plus per-demographic rows; both members start non-null so
+    /// callers can use them without checks.
+    /// </summary>
+    public class Population
+    {
+        public string CityPopuplation { get; set; }
+
+        public List<PopulationItem> liPopulationItem { get; set; }
+
+        public Population()
+        {
+            CityPopuplation = "0";
+            liPopulationItem = new List<PopulationItem>();
+        }
+    }
+}
