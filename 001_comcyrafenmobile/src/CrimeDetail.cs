@@ -226,8 +226,8 @@ namespace com.cyrafen.mobile
 			
 						// Each grade string is mapped to a drawable through the same helper for
 						// all three icons.
-						imgviolent.SetImageResource(ImageAlert.GetImageSchool(oCrimeInfo.PropertyCrimeGrade));
-						imgproperty.SetImageResource(ImageAlert.GetImageSchool(oCrimeInfo.ViolentCrimeGrade));
+						imgviolent.SetImageResource(ImageAlert.GetImageSchool(oCrimeInfo.ViolentCrimeGrade));
+						imgproperty.SetImageResource(ImageAlert.GetImageSchool(oCrimeInfo.PropertyCrimeGrade));
 						imgtotal.SetImageResource(ImageAlert.GetImageSchool(oCrimeInfo.TotalCrimeGrade));
 
 						var webview = this.FindViewById<WebView>(Resource.Id.webView1);

@@ -156,7 +156,7 @@ namespace com.cyrafen.mobile
                 {
                     bool isResult = false;
                     geo = Common.GetGeoLocation(
-                                            this.summary.PropertyDetail.FullAddress, 0, 0, out isResult);
+                                            this.summary.PropertyDetail.FullAddress, 0, 0, ref isResult);
                     if (geo != null)
                     {
                         // A geocode result is kept only when both coordinates are non-zero, so a

@@ -111,9 +111,7 @@ namespace com.cyrafen.mobile
 		}
 
 		private void ReloadData () {	
-			// Writes to header_title, which is not the Navigation_HeaderTitle view given to the
-			// navigation bar in OnCreate.
-			TextView header = (TextView)FindViewById<TextView>(Resource.Id.header_title);
+			TextView header = (TextView)FindViewById<TextView>(Resource.Id.Navigation_HeaderTitle);
 			header.Text = CyrafenView.texttitle;
 
 			TextView tvOffendar = (TextView)FindViewById(Resource.Id.tvOffendar);

@@ -18,8 +18,8 @@ using Android.Views.InputMethods;
 using Android.Webkit;
 using Android.Widget;
 using FlyOutMenu;
-using Gms.Maps.Model;
-using Gms.Maps;
+using Android.Gms.Maps.Model;
+using Android.Gms.Maps;
 using Java.Util;
 using UrlImageViewHelper;
 using com.cyrafen.mobile.Business;
@@ -228,7 +228,7 @@ namespace com.cyrafen.mobile
         /// </summary>
         private void GotoSummaryMap()
         {
-            if (!Helper.checkingInternetConnection(this))
+            if (!Helper.checkingInternetConnection(this, "connectivity"))
             {
                 return;
             }
@@ -270,7 +270,7 @@ namespace com.cyrafen.mobile
                     {
                         sumaryListview.ItemClick += (object sender, AdapterView.ItemClickEventArgs e) =>
                         {
-                            if (!Helper.checkingInternetConnection(this))
+                            if (!Helper.checkingInternetConnection(this, "connectivity"))
                             {
                                 return;
                             }
@@ -416,7 +416,7 @@ namespace com.cyrafen.mobile
                             webview_image.LoadDataWithBaseURL("file:///android_asset/", shtml, "text/html", "UTF-8", null);
                             v.Click += new EventHandler(delegate(object sender, EventArgs args)
                                 {
-                                    if (!Helper.checkingInternetConnection(this))
+                                    if (!Helper.checkingInternetConnection(this, "connectivity"))
                                     {
                                         return;
                                     }

@@ -212,14 +212,14 @@ namespace com.cyrafen.mobile
 
             if (mapView.CameraPosition.Target.Latitude != CyrafenView._Latitude || mapView.CameraPosition.Target.Longitude != CyrafenView._Longitude)
             {
+                mapLat = mapView.CameraPosition.Target.Latitude;
+                mapLong = mapView.CameraPosition.Target.Longitude;
+
                 // Clear removes every pin from the map, including the search pin. The old Marker
                 // objects are then stale, so the marker lists and markerData are rebuilt below.
                 mapView.Clear();
 
                 AddMapMarker(null, mapLat, mapLong, CyrafenView.texttitle, Resource.Drawable.pinsearchblue, true);
-
-                mapLat = mapView.CameraPosition.Target.Latitude;
-                mapLong = mapView.CameraPosition.Target.Longitude;
 
                 // The new center is written back to the shared CyrafenView state, so other
                 // screens and the next comparison above see the panned position.
