@@ -257,7 +257,7 @@ namespace com.cyrafen.mobile.Business
 				if (latitude == 0 || longitude == 0) {
 					strUrl = string.Format(GET_UNEMPLOYMENT, WebUtility.UrlEncode(searchText), "", "", TOKEN, RESPONSE, IS_APP, radius);
 				} else {
-					strUrl = string.Format(GET_UNEMPLOYMENT, WebUtility.UrlEncode(searchText), latitude.ToString(CultureInfo.InvariantCulture), longitude.ToString(CultureInfo.InvariantCulture), TOKEN, IS_APP, RESPONSE, radius.ToString());
+					strUrl = string.Format(GET_UNEMPLOYMENT, WebUtility.UrlEncode(searchText), latitude.ToString(CultureInfo.InvariantCulture), longitude.ToString(CultureInfo.InvariantCulture), TOKEN, RESPONSE, IS_APP, radius.ToString());
 				}
 				string strResult = GetServiceData (strUrl);
 				
@@ -321,7 +321,7 @@ namespace com.cyrafen.mobile.Business
 				if (latitude == 0 || longitude == 0) {
 					strUrl = string.Format(GET_CRIMEINFO, WebUtility.UrlEncode (searchText), "", "", TOKEN, RESPONSE, IS_APP, radius);
 				} else {
-					strUrl = string.Format(GET_CRIMEINFO, WebUtility.UrlEncode (searchText), latitude.ToString(CultureInfo.InvariantCulture), longitude.ToString(CultureInfo.InvariantCulture), TOKEN, IS_APP, RESPONSE, radius.ToString());
+					strUrl = string.Format(GET_CRIMEINFO, WebUtility.UrlEncode (searchText), latitude.ToString(CultureInfo.InvariantCulture), longitude.ToString(CultureInfo.InvariantCulture), TOKEN, RESPONSE, IS_APP, radius.ToString());
 				}
 				string strResult = GetServiceData(strUrl);
 				
@@ -349,7 +349,7 @@ namespace com.cyrafen.mobile.Business
 			{
 				string strUrl;
 				if (latitude == 0 || longitude == 0) {
-					strUrl = string.Format (GET_POPULATION, WebUtility.UrlEncode(searchText), "", "", TOKEN, RESPONSE, IS_APP, radius);
+					strUrl = string.Format (GET_POPULATION, WebUtility.UrlEncode(searchText), "", "", TOKEN, IS_APP, RESPONSE, radius);
 				} else {
 					strUrl = string.Format(GET_POPULATION, WebUtility.UrlEncode(searchText), latitude.ToString(CultureInfo.InvariantCulture), longitude.ToString(CultureInfo.InvariantCulture), TOKEN, IS_APP, RESPONSE, radius.ToString());
 				}
@@ -365,7 +365,7 @@ namespace com.cyrafen.mobile.Business
 					//-- CityPopuplation
 					try
 					{
-						oPopulation.CityPopuplation = ParseValueToString((((JToken)jsonObj).SelectToken("City").SelectToken("Population").SelectToken("Total Population").SelectToken("Total").SelectToken("number")).Value<string>());
+						oPopulation.CityPopuplation = ParseValueToString((((JToken)jsonObj).SelectToken("City").SelectToken("Population")["Total Population"].SelectToken("Total").SelectToken("number")).Value<string>());
 					}
 					catch (Exception ex)
 					{
@@ -377,8 +377,8 @@ namespace com.cyrafen.mobile.Business
 					oPopulationItem.Demographic = "Bachelors Degree or Higher";
 					try
 					{
-						oPopulationItem.City = (((JToken)jsonObj).SelectToken("City").SelectToken("Educational Attainment").SelectToken("Population 25 years and over").SelectToken("Bachelor's Degree").SelectToken("percent")).Value<string>() + "%";
-						oPopulationItem.National = (((JToken)jsonObj).SelectToken("National").SelectToken("Educational Attainment").SelectToken("Population 25 years and over").SelectToken("Bachelor's Degree").SelectToken("percent")).Value<string>() + "%";	
+						oPopulationItem.City = (((JToken)jsonObj).SelectToken("City")["Educational Attainment"]["Population 25 years and over"]["Bachelor's Degree"].SelectToken("percent")).Value<string>() + "%";
+						oPopulationItem.National = (((JToken)jsonObj).SelectToken("National")["Educational Attainment"]["Population 25 years and over"]["Bachelor's Degree"].SelectToken("percent")).Value<string>() + "%";	
 					}
 					catch (Exception ex)
 					{
@@ -391,8 +391,8 @@ namespace com.cyrafen.mobile.Business
 					oPopulationItem.Demographic = "Median Household Income";
 					try
 					{
-						oPopulationItem.City = "$" + ParseValueToString((((JToken)jsonObj).SelectToken("City").SelectToken("Income").SelectToken("Income and benefits").SelectToken("Median household income").SelectToken("number")).Value<string>());
-						oPopulationItem.National = "$" + ParseValueToString((((JToken)jsonObj).SelectToken("National").SelectToken("Income").SelectToken("Income and benefits").SelectToken("Median household income").SelectToken("number")).Value<string>());
+						oPopulationItem.City = "$" + ParseValueToString((((JToken)jsonObj).SelectToken("City").SelectToken("Income")["Income and benefits"]["Median household income"].SelectToken("number")).Value<string>());
+						oPopulationItem.National = "$" + ParseValueToString((((JToken)jsonObj).SelectToken("National").SelectToken("Income")["Income and benefits"]["Median household income"].SelectToken("number")).Value<string>());
 					}
 					catch (Exception ex)
 					{
@@ -405,8 +405,8 @@ namespace com.cyrafen.mobile.Business
 					oPopulationItem.Demographic = "Vacant Housing Units";
 					try
 					{
-						oPopulationItem.City = ((((JToken)jsonObj).SelectToken("City").SelectToken("Housing").SelectToken("Housing Occupancy").SelectToken("Vacant Housing Units").SelectToken("percent")).Value<string>()) + "%";
-						oPopulationItem.National = ((((JToken)jsonObj).SelectToken("National").SelectToken("Housing").SelectToken("Housing Occupancy").SelectToken("Vacant Housing Units").SelectToken("percent")).Value<string>()) + "%";
+						oPopulationItem.City = ((((JToken)jsonObj).SelectToken("City").SelectToken("Housing")["Housing Occupancy"]["Vacant Housing Units"].SelectToken("percent")).Value<string>()) + "%";
+						oPopulationItem.National = ((((JToken)jsonObj).SelectToken("National").SelectToken("Housing")["Housing Occupancy"]["Vacant Housing Units"].SelectToken("percent")).Value<string>()) + "%";
 					}
 					catch (Exception ex)
 					{
@@ -419,8 +419,8 @@ namespace com.cyrafen.mobile.Business
 					oPopulationItem.Demographic = "Median Property Value";
 					try
 					{
-						oPopulationItem.City = "$" + ParseValueToString(((((JToken)jsonObj).SelectToken("City").SelectToken("Housing").SelectToken("Value").SelectToken("Median Dollars").SelectToken("number")).Value<string>()));
-						oPopulationItem.National = "$" + ParseValueToString(((((JToken)jsonObj).SelectToken("National").SelectToken("Housing").SelectToken("Value").SelectToken("Median Dollars").SelectToken("number")).Value<string>()));
+						oPopulationItem.City = "$" + ParseValueToString(((((JToken)jsonObj).SelectToken("City").SelectToken("Housing").SelectToken("Value")["Median Dollars"].SelectToken("number")).Value<string>()));
+						oPopulationItem.National = "$" + ParseValueToString(((((JToken)jsonObj).SelectToken("National").SelectToken("Housing").SelectToken("Value")["Median Dollars"].SelectToken("number")).Value<string>()));
 					}
 					catch (Exception ex)
 					{
@@ -433,8 +433,8 @@ namespace com.cyrafen.mobile.Business
 					oPopulationItem.Demographic = "Median Monthly Rent";
 					try
 					{
-						oPopulationItem.City = "$" + ParseValueToString(((((JToken)jsonObj).SelectToken("City").SelectToken("Housing").SelectToken("Gross Rent").SelectToken("Median Dollars").SelectToken("number")).Value<string>()));
-						oPopulationItem.National = "$" + ParseValueToString(((((JToken)jsonObj).SelectToken("National").SelectToken("Housing").SelectToken("Gross Rent").SelectToken("Median Dollars").SelectToken("number")).Value<string>()));
+						oPopulationItem.City = "$" + ParseValueToString(((((JToken)jsonObj).SelectToken("City").SelectToken("Housing")["Gross Rent"]["Median Dollars"].SelectToken("number")).Value<string>()));
+						oPopulationItem.National = "$" + ParseValueToString(((((JToken)jsonObj).SelectToken("National").SelectToken("Housing")["Gross Rent"]["Median Dollars"].SelectToken("number")).Value<string>()));
 
 					}
 					catch (Exception ex)
