@@ -16,8 +16,6 @@ namespace Tests
 	public class DetailTests : AppTest
 	{
 		const string Site = "http://www.cyrafen.example";
-		static readonly JsonElement Data = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")),
-			new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).RootElement;
 		static readonly string[] Letters = { "A+", "A", "A-", "B+", "B", "B-", "C+", "C", "C-", "D+", "D", "D-", "F" };
 		static readonly Dictionary<string, string> RiskIcons = new() { ["Low"] = "green_tick_blur_circle", ["Moderate"] = "yellow_exlamation", ["High"] = "red_x_blur_circle" };
 
@@ -29,10 +27,9 @@ namespace Tests
 		static string S(JsonElement e, string name) => e.GetProperty(name).ToString();
 		static double D(JsonElement e, string name) => e.GetProperty(name).GetDouble();
 		static DateTime Date(JsonElement e, string name) => DateTime.Parse(S(e, name), CultureInfo.InvariantCulture);
-		static string Day(JsonElement e, string name) => Date(e, name).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
 		static string Pos(JsonElement e) => FormattableString.Invariant($"{D(e, "lat"):0.#####},{D(e, "lon"):0.#####}");
 		static JsonElement Place(string name) => Data.GetProperty("places").EnumerateArray().First(p => S(p, "name") == name);
-		static JsonElement TownAt(JsonElement e) => Data.GetProperty("towns").EnumerateArray().MinBy(t => Miles(e, t));
+		static JsonElement TownAt(JsonElement e) => Data.GetProperty("towns").EnumerateArray().MinBy(t => Miles(D(e, "lat"), D(e, "lon"), D(t, "lat"), D(t, "lon")));
 		static string City(JsonElement e) => S(TownAt(e), "city") + ", " + S(TownAt(e), "state");
 		static string Grade(string letter) => "result_yellow_" + letter.ToLowerInvariant().Replace("+", "plus").Replace("-", "minus");
 		// The service's grades: a school's total is its three grades' mean; for crime 100 is a C and every 15 points a step.
@@ -40,16 +37,10 @@ namespace Tests
 		static string CrimeGrade(double index) => Letters[Math.Clamp((int)Math.Round(7 + (index - 100) / 15), 0, 12)];
 		static string Photo(JsonElement o) => o.TryGetProperty("photo", out var p) && !p.GetBoolean() ? "offenderAvatar" : $"http://propertyapi.example/photos/{S(o, "id")}.png";
 
-		static double Miles(JsonElement a, JsonElement b)
-		{
-			double k = Math.PI / 180, la1 = D(a, "lat"), la2 = D(b, "lat"), x = Math.Sin((la2 - la1) * k / 2), y = Math.Sin((D(b, "lon") - D(a, "lon")) * k / 2);
-			return 7917.6 * Math.Asin(Math.Sqrt(x * x + Math.Cos(la1 * k) * Math.Cos(la2 * k) * y * y));
-		}
-
 		/// <summary>The records of that kind within those miles of the place, nearest first, as the service counts them.</summary>
 		static List<(JsonElement E, double Miles)> Near(string kind, string place, double miles)
 		{
-			return Data.GetProperty(kind).EnumerateArray().Select(e => (e, Miles(Place(place), e))).Where(x => x.Item2 <= miles).OrderBy(x => x.Item2).ToList();
+			return Near(kind, D(Place(place), "lat"), D(Place(place), "lon"), miles);
 		}
 
 		/// <summary>What the screen shows for the view with that id: its text, else its image's name.</summary>

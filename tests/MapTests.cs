@@ -15,33 +15,13 @@ namespace Tests
 	{
 		const double NormanLat = 35.2226, NormanLon = -97.4395, StillwaterLat = 36.1156, StillwaterLon = -97.0584;
 		static readonly string[] None = new string[0];
-		static readonly JsonElement Data = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")),
-			new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).RootElement;
 
 		public MapTests(ServerFixture server) : base(server)
 		{
 		}
 
 		#region Data set
-		/// <summary>The records of that kind within those miles of the point, nearest first (great-circle miles, as the service counts).</summary>
-		static List<JsonElement> Near(string kind, double lat, double lon, double miles)
-		{
-			return Data.GetProperty(kind).EnumerateArray().Select(e => (e, d: Miles(lat, lon, e.GetProperty("lat").GetDouble(), e.GetProperty("lon").GetDouble())))
-				.Where(x => x.d <= miles).OrderBy(x => x.d).Select(x => x.e).ToList();
-		}
-
-		static double Miles(double la1, double lo1, double la2, double lo2)
-		{
-			double k = Math.PI / 180, a = Math.Sin((la2 - la1) * k / 2), b = Math.Sin((lo2 - lo1) * k / 2);
-			return 7917.6 * Math.Asin(Math.Sqrt(a * a + Math.Cos(la1 * k) * Math.Cos(la2 * k) * b * b));
-		}
-
 		static string Get(JsonElement e, string name) { return e.GetProperty(name).ToString(); }
-
-		static string Day(JsonElement e, string name)
-		{
-			return DateTime.Parse(Get(e, name), CultureInfo.InvariantCulture).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
-		}
 
 		/// <summary>The pins the map should show for each layer at that place: offenders, schools, drug labs (2 miles), tornadoes (25), quakes (50).</summary>
 		static (string Row, string Icon, string[] Pins)[] Layers(double lat, double lon, string town)
@@ -49,11 +29,11 @@ namespace Tests
 			string[] Sorted(IEnumerable<string> titles) => titles.OrderBy(t => t, StringComparer.Ordinal).ToArray();
 			return new[]
 			{
-				("offenderLayout", "pinholocaust", Sorted(Near("offenders", lat, lon, 2).Select(o => Get(o, "address") + ", " + town))),
-				("schoolLayout", "pinschool", Sorted(Near("schools", lat, lon, 2).Select(s => Get(s, "address")))),
-				("drugLabLayout", "pinhouse", Sorted(Near("labs", lat, lon, 2).Select(l => Get(l, "address")))),
-				("tornadosLayout", "pintripod", Sorted(Near("tornadoes", lat, lon, 25).Select(t => Day(t, "date")))),
-				("earthquakesLayout", "pinearthquake", Sorted(Near("quakes", lat, lon, 50).Select(q => Day(q, "date")))),
+				("offenderLayout", "pinholocaust", Sorted(Near("offenders", lat, lon, 2).Select(o => Get(o.E, "address") + ", " + town))),
+				("schoolLayout", "pinschool", Sorted(Near("schools", lat, lon, 2).Select(s => Get(s.E, "address")))),
+				("drugLabLayout", "pinhouse", Sorted(Near("labs", lat, lon, 2).Select(l => Get(l.E, "address")))),
+				("tornadosLayout", "pintripod", Sorted(Near("tornadoes", lat, lon, 25).Select(t => Day(t.E, "date")))),
+				("earthquakesLayout", "pinearthquake", Sorted(Near("quakes", lat, lon, 50).Select(q => Day(q.E, "date")))),
 			};
 		}
 		#endregion
@@ -115,11 +95,11 @@ namespace Tests
 			OpenMap();
 			Phone.Tap("tornadosLayout");
 			Phone.Tap("earthquakesLayout");
-			var offender = Near("offenders", NormanLat, NormanLon, 2)[0];
-			var school = Near("schools", NormanLat, NormanLon, 2)[0];
-			var lab = Near("labs", NormanLat, NormanLon, 2)[0];
-			var tornado = Near("tornadoes", NormanLat, NormanLon, 25)[0];
-			var quake = Near("quakes", NormanLat, NormanLon, 50)[0];
+			var offender = Near("offenders", NormanLat, NormanLon, 2)[0].E;
+			var school = Near("schools", NormanLat, NormanLon, 2)[0].E;
+			var lab = Near("labs", NormanLat, NormanLon, 2)[0].E;
+			var tornado = Near("tornadoes", NormanLat, NormanLon, 25)[0].E;
+			var quake = Near("quakes", NormanLat, NormanLon, 50)[0].E;
 
 			Phone.TapPin(Day(tornado, "date"));
 			Assert.Equal("Date: " + Day(tornado, "date"), Text("txtTitle"));
@@ -209,8 +189,7 @@ namespace Tests
 			var rows = Rows("lvOffendar");
 			Assert.Equal(near.Count + 1, rows.Length);
 			for (int i = 0; i < near.Count; i++)
-				Assert.StartsWith(string.Format(CultureInfo.InvariantCulture, "[{0}] {1} | {2:0.00} Miles Away", i, Get(near[i], "name"),
-					Miles(lat, lon, near[i].GetProperty("lat").GetDouble(), near[i].GetProperty("lon").GetDouble())), rows[i]);
+				Assert.StartsWith(string.Format(CultureInfo.InvariantCulture, "[{0}] {1} | {2:0.00} Miles Away", i, Get(near[i].E, "name"), near[i].Miles), rows[i]);
 		}
 
 		[Fact]
