@@ -159,6 +159,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ListReloadsForTheMapsNewCentre()
+		{
+			Search(Norman);
+			Phone.TapRow("sumaryListview", 1);
+			Phone.Tap("value_map");
+			Phone.MoveMap(StillwaterLat, StillwaterLon);
+			Phone.Tap("refreshLocationButton");
+			Phone.Back();
+
+			Assert.IsType<SchoolsList>(Phone.Current);
+			Assert.Equal("Stillwater, OK", Text("Navigation_HeaderTitle"));
+			Assert.Equal("Nearest " + Near("schools", StillwaterLat, StillwaterLon, 2).Count + " Schools", Text("tvOffendar"));
+		}
+
+		[Fact]
 		public void PropertyShowsItsDetailsAndItsRowsOpenForIt()
 		{
 			var p = Data.GetProperty("properties")[0];
