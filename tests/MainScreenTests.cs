@@ -51,6 +51,7 @@ namespace Tests
 			Assert.Contains("[4] Median Home Value | $163,400", rows[4]);
 			Assert.Equal("(3)", Text(Resource.Id.panelNearbyProperties_total));
 			Assert.Equal(3, Screen.Split('\n').Count(l => l.Contains("nearbyproperty_address TextView")));
+			Assert.NotNull(Phone.Current.FindViewById<ImageView>(Resource.Id.FirstLoading).Animation);
 		}
 
 		[Theory]

@@ -135,7 +135,9 @@ namespace Tests
 		[Fact]
 		public void RefreshAfterMovingTheMapReloadsTheMapAndTheSummaryForTheNewCentre()
 		{
-			OpenMap();
+			Search(Far);
+			Assert.DoesNotContain("nearbyproperty_address", Screen);
+			Phone.Tap("switchToMapView");
 			Phone.Tap("tornadosLayout");
 			Phone.MoveMap(StillwaterLat, StillwaterLon);
 			Phone.Tap("refreshLocationButton");
@@ -156,6 +158,7 @@ namespace Tests
 			Assert.StartsWith("[1] Schools (2 miles) | " + Near("schools", StillwaterLat, StillwaterLon, 2).Count + " [", rows[1]);
 			Assert.StartsWith("[4] Median Home Value | " + Data.GetProperty("towns")[1].GetProperty("demo").GetProperty("value").GetInt32().ToString("$#,0", CultureInfo.InvariantCulture) + " [", rows[4]);
 			Assert.StartsWith("[7] Former Drug Labs (2 miles) | " + Near("labs", StillwaterLat, StillwaterLon, 2).Count + " [", rows[7]);
+			Assert.Contains("nearbyproperty_address TextView \"215 Maple Ridge Dr\"", Screen);
 		}
 
 		[Fact]
@@ -194,7 +197,7 @@ namespace Tests
 			Assert.Equal(Get(p, "description"), Text("txtdescription"));
 			Assert.Equal("within 2 miles", Text("txtRadius"));
 			Assert.Equal("within 2 miles", Text("txtRadiusSummary"));
-			Assert.Contains("/streetview?size=320x206&location=" + address + " Norman, OK&", Regex.Unescape(Phone.WebPage("ImageId")));
+			Assert.Contains("/streetview?size=320x206&location=" + Uri.EscapeDataString(address + " Norman, OK") + "&", Regex.Unescape(Phone.WebPage("ImageId")));
 
 			Phone.TapRow("listSummary", 0);
 			Assert.IsType<OffendersList>(Phone.Current);

@@ -94,9 +94,8 @@ namespace com.cyrafen.mobile
 			// The size multiplies a 160x103 base, so size 2 gives "320x206".
 			string imageSize = string.Format ("{0}x{1}", widthMax * size, heightMax * size);
 
-			String location = string.Format ("{0} {1}, {2}", Address, City, State);
-			// The location is inserted without URL encoding, so spaces and commas from the address
-			// go into the query as they are.
+			String location = Uri.EscapeDataString (string.Format ("{0} {1}, {2}", Address, City, State));
+			// The location is URL encoded, so a # or & in the address stays in it.
 			String urlImageView = string.Format ("https://maps.googleapis.com/maps/api/streetview?size={0}&location={1}&sensor=false&fov=50",imageSize,location);
 
 			return urlImageView;
@@ -106,7 +105,7 @@ namespace com.cyrafen.mobile
 			
 			string imageSize = string.Format ("{0}x{1}", width, Height);
 			
-			String location = string.Format ("{0} {1}, {2}", Address, City, State);
+			String location = Uri.EscapeDataString (string.Format ("{0} {1}, {2}", Address, City, State));
 			String urlImageView = string.Format ("https://maps.googleapis.com/maps/api/streetview?size={0}&location={1}&sensor=false&fov=50",imageSize,location);
 			
 			return urlImageView;

@@ -56,10 +56,10 @@ namespace com.cyrafen.mobile
 			Task.Factory.StartNew(() =>{
 				
 				if (CyrafenView.isProperty) {
-					FindViewById<TextView> (Resource.Id.LocationLabel).Text = string.Format(TitleCrime, CyrafenView.CityStateProperty);
+					RunOnUiThread(() => FindViewById<TextView> (Resource.Id.LocationLabel).Text = string.Format(TitleCrime, CyrafenView.CityStateProperty));
 					oCrimeInfo = Common.GetCrimeInfo (CyrafenView.AddressProperty, CyrafenView._PropertyLatitude, CyrafenView._PropertyLongitude, Constants.RADIUS);
 				} else {
-					FindViewById<TextView> (Resource.Id.LocationLabel).Text = string.Format(TitleCrime, CyrafenView.citytext);
+					RunOnUiThread(() => FindViewById<TextView> (Resource.Id.LocationLabel).Text = string.Format(TitleCrime, CyrafenView.citytext));
 					oCrimeInfo = Common.GetCrimeInfo (CyrafenView.searchtext, CyrafenView._Latitude,CyrafenView._Longitude, Constants.RADIUS);
 				}
 			}).ContinueWith((t) =>{

@@ -82,10 +82,10 @@ namespace com.cyrafen.mobile
 			var hyperspaceAnimation = AnimationUtils.LoadAnimation(View, Resource.Drawable.cycle); 
 			var AnimationSmall = AnimationUtils.LoadAnimation(View, Resource.Drawable.cyclerotate);
 
-			Task.Factory.StartNew(()=>{
+			new TaskFactory(TaskScheduler.FromCurrentSynchronizationContext()).StartNew(()=>{
 						
-					// These StartAnimation calls run inside Task.Factory.StartNew rather than on
-					// the UI thread; the empty continuation does not change that.
+					// These StartAnimation calls run on the UI thread: the task is scheduled there,
+					// like its empty continuation.
 					popupView.FindViewById<ImageView>(Resource.Id.FirstLoading).StartAnimation (hyperspaceAnimation);
 					popupView.FindViewById<ImageView>(Resource.Id.SecondLoading).StartAnimation (AnimationSmall);                
 					
@@ -105,7 +105,7 @@ namespace com.cyrafen.mobile
 		{			
 			var Animation = AnimationUtils.LoadAnimation (View, Resource.Drawable.cycle); 
 			var AnimationSmall = AnimationUtils.LoadAnimation (View, Resource.Drawable.cyclerotate);
-			Task.Factory.StartNew(()=>{
+			new TaskFactory(TaskScheduler.FromCurrentSynchronizationContext()).StartNew(()=>{
 					
 					View.FindViewById<ImageView>(Resource.Id.FirstLoading).StartAnimation (Animation);
 					View.FindViewById<ImageView>(Resource.Id.SecondLoading).StartAnimation (AnimationSmall);                

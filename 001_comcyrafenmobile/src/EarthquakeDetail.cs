@@ -78,10 +78,10 @@ namespace com.cyrafen.mobile
 			
 			Task.Factory.StartNew(() =>{
 				if (CyrafenView.isProperty) {
-					FindViewById<TextView> (Resource.Id.TitleEarthquakeRisk).Text = string.Format(TitleEarthquake, CyrafenView.CityStateProperty);
+					RunOnUiThread(() => FindViewById<TextView> (Resource.Id.TitleEarthquakeRisk).Text = string.Format(TitleEarthquake, CyrafenView.CityStateProperty));
 					this.data = Common.GetEarthquake (CyrafenView.AddressProperty, CyrafenView._PropertyLatitude, CyrafenView._PropertyLongitude, Constants.RADIUS);
 				} else {
-					FindViewById<TextView> (Resource.Id.TitleEarthquakeRisk).Text = string.Format(TitleEarthquake, CyrafenView.citytext);
+					RunOnUiThread(() => FindViewById<TextView> (Resource.Id.TitleEarthquakeRisk).Text = string.Format(TitleEarthquake, CyrafenView.citytext));
 					this.data = Common.GetEarthquake (CyrafenView.searchtext, CyrafenView._Latitude,CyrafenView._Longitude, Constants.RADIUS);
 				}
 			}).ContinueWith((t) =>{

@@ -63,8 +63,8 @@ namespace com.cyrafen.mobile
             {
                 Id = Intent.GetStringExtra("Id");
                 Distance = Intent.GetFloatExtra("Distance", 0);
-                // This view update runs on the background task, not the UI thread.
-                FindViewById<TextView>(Resource.Id.name).Text = Intent.GetStringExtra("Name");
+                // The name is shown at once, on the UI thread, while the detail is fetched.
+                RunOnUiThread(() => FindViewById<TextView>(Resource.Id.name).Text = Intent.GetStringExtra("Name"));
                 data = Business.Common.GetOffenderDetail(Id);
             })
             .ContinueWith(t =>

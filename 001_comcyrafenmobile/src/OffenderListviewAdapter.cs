@@ -112,13 +112,14 @@ namespace com.cyrafen.mobile
                     view.FindViewById<RelativeLayout>(Resource.Id.imageRightLeftA).Visibility = ViewStates.Gone;
 
 
-                    // Shrinks the row to the text's height; the normal branch does not restore the
-                    // height, so a recycled row keeps the height set here.
+                    // Shrinks the row to the text's height; the normal branch restores the layout's
+                    // wrap_content height for a recycled row.
                     rowRessult.LayoutParameters.Height = seeMore.LayoutParameters.Height;
                 }
                 else
                 {
                     Business.Offender item = items[position];
+                    rowRessult.LayoutParameters.Height = ViewGroup.LayoutParams.WrapContent;
                     var profileImage = view.FindViewById<ImageView>(Resource.Id.profileimage);
                     var textTop = view.FindViewById<TextView>(Resource.Id.textTop);
                     var leftOfTheText = view.FindViewById<TextView>(Resource.Id.leftOfTheText);

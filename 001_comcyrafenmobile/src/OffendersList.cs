@@ -150,8 +150,9 @@ namespace com.cyrafen.mobile
 					return;
 
 				// The "see more" row sits at index data.Count, one past the last offender. For
-				// example, with 10 offenders, position 10 opens SeeMore in the browser.
-				if (showSeeMore && e.Position == data.Count) {
+				// example, with 10 offenders, position 10 opens SeeMore in the browser. SeeMore is
+				// read at the tap, since a reload may bring or drop the row.
+				if (!string.IsNullOrEmpty(SeeMore) && e.Position == data.Count) {
 					var uri = Android.Net.Uri.Parse(SeeMore);
 					var intent = new Intent(Intent.ActionView, uri);
 					StartActivity(intent);
@@ -203,7 +204,7 @@ namespace com.cyrafen.mobile
 			var hyperspaceAnimation = AnimationUtils.LoadAnimation(this, Resource.Animation.imageview_rotation);
 			var AnimationSmall = AnimationUtils.LoadAnimation(this, Resource.Animation.imageview_rotation_small);
 			
-			Task.Factory.StartNew (() => {
+			new TaskFactory(TaskScheduler.FromCurrentSynchronizationContext()).StartNew (() => {
 				popupView.FindViewById<ImageView>(Resource.Id.image).StartAnimation(hyperspaceAnimation);
 				popupView.FindViewById<ImageView>(Resource.Id.image1).StartAnimation(AnimationSmall);
 				

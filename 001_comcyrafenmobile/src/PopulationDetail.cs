@@ -71,14 +71,14 @@ namespace com.cyrafen.mobile
 				
 				if (CyrafenView.isProperty) {
 					/*Update footnote*/
-					FindViewById<TextView> (Resource.Id.LocationLabel).Text = "*Data represents " + CyrafenView.CityStateProperty;
-					FindViewById<TextView> (Resource.Id.TitlePopulation).Text = "Population: " + CyrafenView.CityStateProperty;
+					RunOnUiThread(() => FindViewById<TextView> (Resource.Id.LocationLabel).Text = "*Data represents " + CyrafenView.CityStateProperty);
+					RunOnUiThread(() => FindViewById<TextView> (Resource.Id.TitlePopulation).Text = "Population: " + CyrafenView.CityStateProperty);
 					data = Common.GetPopulation (CyrafenView.AddressProperty, CyrafenView._PropertyLatitude, CyrafenView._PropertyLongitude, Constants.RADIUS);
 	
 				} else {
 					/*Update footnote*/
-					FindViewById<TextView> (Resource.Id.LocationLabel).Text = "*Data represents " + CyrafenView.citytext;
-					FindViewById<TextView> (Resource.Id.TitlePopulation).Text = "Population: " + CyrafenView.citytext;
+					RunOnUiThread(() => FindViewById<TextView> (Resource.Id.LocationLabel).Text = "*Data represents " + CyrafenView.citytext);
+					RunOnUiThread(() => FindViewById<TextView> (Resource.Id.TitlePopulation).Text = "Population: " + CyrafenView.citytext);
 					data = Common.GetPopulation (CyrafenView.searchtext, CyrafenView._Latitude,CyrafenView._Longitude, Constants.RADIUS);
 				}
 			}).ContinueWith((t) =>{

@@ -151,22 +151,25 @@ namespace com.cyrafen.mobile
 
                 GeoLocation geo = new GeoLocation();
                 // A zero latitude or longitude counts as missing, and the address is geocoded
-                // instead.
+                // instead, off the UI thread.
                 if (CyrafenView._PropertyLatitude == 0 || CyrafenView._PropertyLongitude == 0)
                 {
-                    bool isResult = false;
-                    geo = Common.GetGeoLocation(
-                                            this.summary.PropertyDetail.FullAddress, 0, 0, ref isResult);
-                    if (geo != null)
+                    Task.Factory.StartNew(() =>
                     {
-                        // A geocode result is kept only when both coordinates are non-zero, so a
-                        // failed lookup leaves the existing values in place.
-                        if (geo.Latitude != 0 && geo.Longitude != 0)
+                        bool isResult = false;
+                        geo = Common.GetGeoLocation(
+                                                this.summary.PropertyDetail.FullAddress, 0, 0, ref isResult);
+                        if (geo != null)
                         {
-                            CyrafenView._PropertyLatitude = geo.Latitude;
-                            CyrafenView._PropertyLongitude = geo.Longitude;
+                            // A geocode result is kept only when both coordinates are non-zero, so a
+                            // failed lookup leaves the existing values in place.
+                            if (geo.Latitude != 0 && geo.Longitude != 0)
+                            {
+                                CyrafenView._PropertyLatitude = geo.Latitude;
+                                CyrafenView._PropertyLongitude = geo.Longitude;
+                            }
                         }
-                    }
+                    });
                 }
 
                 loadPropertyInfo(this.summary);

@@ -57,7 +57,7 @@ namespace com.cyrafen.mobile
             {
                 var Id = Intent.GetStringExtra("id");
                 distance = Intent.GetFloatExtra("distance", 0);
-                FindViewById<TextView>(Resource.Id.schoolname).Text = "School: " + Intent.GetStringExtra("Name");
+                RunOnUiThread(() => FindViewById<TextView>(Resource.Id.schoolname).Text = "School: " + Intent.GetStringExtra("Name"));
                 data = Business.Common.GetSchoolDetail(Id);
             })
             .ContinueWith(t =>

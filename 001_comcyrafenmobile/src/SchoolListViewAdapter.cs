@@ -111,13 +111,14 @@ namespace com.cyrafen.mobile
                     view.FindViewById<RelativeLayout>(Resource.Id.imageRightLeftA).Visibility = ViewStates.Gone;
 
 
-                    // Row height is set to the text height and not restored for normal rows that
-                    // later reuse this view.
+                    // Row height is set to the text height; normal rows that later reuse this view
+                    // restore the layout's wrap_content height.
                     rowRessult.LayoutParameters.Height = seeMore.LayoutParameters.Height;
                 }
                 else
                 {
                     Business.School item = items[position];
+                    rowRessult.LayoutParameters.Height = ViewGroup.LayoutParams.WrapContent;
 
                     var profileImage = view.FindViewById<ImageView>(Resource.Id.profileimage);
                     var textTop = view.FindViewById<TextView>(Resource.Id.textTop);

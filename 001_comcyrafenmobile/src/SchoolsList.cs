@@ -136,8 +136,9 @@ namespace com.cyrafen.mobile
 					return;
 
 				// The "see more" row is at index data.Count. For example, with 8 schools, position
-				// 8 opens SeeMore in the browser.
-				if(showSeeMore && e.Position == data.Count){
+				// 8 opens SeeMore in the browser. SeeMore is read at the tap, since a reload may
+				// bring or drop the row.
+				if(!string.IsNullOrEmpty(SeeMore) && e.Position == data.Count){
 					var uri = Android.Net.Uri.Parse(SeeMore);
 					var intent = new Intent(Intent.ActionView, uri);
 					StartActivity(intent);

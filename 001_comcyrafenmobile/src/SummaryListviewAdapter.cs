@@ -57,9 +57,10 @@ namespace com.cyrafen.mobile
 
 			ImageView ValueIcon = view.FindViewById<ImageView>(Resource.Id.image_value_icon);
 			// Resource ids are positive, so zero or less means the row has no value icon.
-			// Invisible hides the icon but keeps its space.
+			// Invisible hides the icon but keeps its space; a recycled row shows it again.
 			if (item.ValueIcon > 0) {
 				ValueIcon.SetImageResource(item.ValueIcon);
+				ValueIcon.Visibility = ViewStates.Visible;
 			} else {
 				ValueIcon.Visibility = ViewStates.Invisible;
 			}

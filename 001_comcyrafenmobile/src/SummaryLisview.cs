@@ -86,18 +86,21 @@ namespace com.cyrafen.mobile
             Task.Factory.StartNew(() =>
             {
                 // ProcessData runs first because it geocodes the search text and writes the shared
-                // coordinates and texts that are read on the next lines.
-                ProcessData();
+                // coordinates and texts that are read on the next lines. When it fails, nothing is
+                // fetched and the list is not built.
+                if (!ProcessData())
+                    return false;
 
                 lat = CyrafenView._Latitude;
                 lon = CyrafenView._Longitude;
                 address = CyrafenView.searchtext;
 
                 summary = Common.GetSummary(address, lat, lon, Constants.RADIUS);
-
+                return true;
             }).ContinueWith(t =>
             {
-                SetupUI();
+                if (t.Result)
+                    SetupUI();
                 FindViewById (Resource.Id.loading).Visibility = ViewStates.Gone ;
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }
@@ -137,8 +140,8 @@ namespace com.cyrafen.mobile
             }
         }
         /// <summary>
-        /// Returns false when geocoding yields nothing or anything throws. OnCreate ignores the
-        /// result and still fetches a summary with whatever coordinates are shared.
+        /// Returns false when geocoding places the search text nowhere, after posting the error
+        /// dialog, or when anything throws. OnCreate then fetches no summary.
         /// </summary>
         private bool ProcessData()
         {
@@ -150,7 +153,7 @@ namespace com.cyrafen.mobile
                     if (geo != null)
                     {
                         // A latitude of exactly 0 is treated as "no result". The user gets the
-                        // error dialog and this method reports false.
+                        // error dialog, on the UI thread, and this method reports false.
                         if (geo.Latitude != 0)
                         {
                             CyrafenView._Latitude = geo.Latitude;
@@ -163,7 +166,7 @@ namespace com.cyrafen.mobile
                         }
                         else
                         {
-                            GotoSearch();
+                            RunOnUiThread(GotoSearch);
                             return false;
                         }
                     }
@@ -183,11 +186,11 @@ namespace com.cyrafen.mobile
                     }
                     else
                     {
-                        GotoSearch();
+                        RunOnUiThread(GotoSearch);
                     }
                 }
                 TextView title = FindViewById<TextView>(Resource.Id.header_text);
-                title.Text = CyrafenView.texttitle;
+                RunOnUiThread(() => title.Text = CyrafenView.texttitle);
             }
             catch (Exception e)
             {
@@ -355,6 +358,7 @@ namespace com.cyrafen.mobile
                     if (summary.Propertys.Count > 0)
                     {
                         NearbyProperties = true;
+                        panelNearbyProperties.Visibility = ViewStates.Visible;
                         FindViewById<TextView>(Resource.Id.panelNearbyProperties_total).Text = string.Format("({0})", summary.Propertys.Count);
                         var display =  WindowManager.DefaultDisplay;
                         for (int i = 0; i < summary.Propertys.Count; i++)

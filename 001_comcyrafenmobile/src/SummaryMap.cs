@@ -304,6 +304,13 @@ namespace com.cyrafen.mobile
                         }
                 }).ContinueWith((Task t) =>
                 {
+                    // The layer may have been switched off while the fetch ran: then no pin is
+                    // added or shown, and the spinner stops.
+                    if (!showOffender)
+                    {
+                        img.SetImageResource(Resource.Drawable.summaryImage);
+                        return;
+                    }
                     // If the fetch left the marker list empty, toggling the layer on again tries
                     // to build the markers once more.
                     if (offenderMarkers == null || offenderMarkers.Count == 0)
@@ -358,6 +365,11 @@ namespace com.cyrafen.mobile
 
                 }).ContinueWith((Task t) =>
                 {
+                    if (!showSchool)
+                    {
+                        img.SetImageResource(Resource.Drawable.summaryImage);
+                        return;
+                    }
                     if (schoolMarkers == null || schoolMarkers.Count == 0)
                     {
                         foreach (School school in schools)
@@ -403,6 +415,11 @@ namespace com.cyrafen.mobile
                         }
                 }).ContinueWith((Task t) =>
                 {
+                    if (!showDrugLab)
+                    {
+                        img.SetImageResource(Resource.Drawable.summaryImage);
+                        return;
+                    }
                     if (drugLabMarkers == null || drugLabMarkers.Count == 0)
                     {
                         foreach (var drugLab in drugLabs)
@@ -449,6 +466,11 @@ namespace com.cyrafen.mobile
                         }
                 }).ContinueWith((Task t) =>
                 {
+                    if (!showTornados)
+                    {
+                        img.SetImageResource(Resource.Drawable.summaryImage);
+                        return;
+                    }
                     if (tornadoMarkers == null || tornadoMarkers.Count == 0)
                     {
                         foreach (var tornado in tornados)
@@ -494,6 +516,11 @@ namespace com.cyrafen.mobile
                         }
                 }).ContinueWith((Task t) =>
                 {
+                    if (!showEarthquake)
+                    {
+                        img.SetImageResource(Resource.Drawable.summaryImage);
+                        return;
+                    }
                     if (earthquakeMarkers == null || earthquakeMarkers.Count == 0)
                     {
                         foreach (var earthquake in earthquakes)

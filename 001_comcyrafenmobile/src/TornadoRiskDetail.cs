@@ -58,7 +58,7 @@ namespace com.cyrafen.mobile
 			Task.Factory.StartNew (() => {
 				if(CyrafenView.isProperty){
 					
-					FindViewById<TextView> (Resource.Id.tvTitle).Text = string.Format (TitleTornado, CyrafenView.CityStateProperty);
+					RunOnUiThread(() => FindViewById<TextView> (Resource.Id.tvTitle).Text = string.Format (TitleTornado, CyrafenView.CityStateProperty));
 
 					// The property coordinates are used when isProperty is set, otherwise the
 					// search coordinates; both go to the same lookup with the current RADIUS
@@ -68,7 +68,7 @@ namespace com.cyrafen.mobile
 									CyrafenView._PropertyLatitude,
 									CyrafenView._PropertyLongitude,Constants.RADIUS);
 				}else{
-					FindViewById<TextView> (Resource.Id.tvTitle).Text = string.Format (TitleTornado, CyrafenView.citytext);
+					RunOnUiThread(() => FindViewById<TextView> (Resource.Id.tvTitle).Text = string.Format (TitleTornado, CyrafenView.citytext));
 
                     data = Common.GetTornado(
 									CyrafenView.searchtext,

@@ -64,10 +64,10 @@ namespace com.cyrafen.mobile
 			// replaced.
 			Task.Factory.StartNew(() =>{
 				if (CyrafenView.isProperty) {
-					FindViewById<TextView> (Resource.Id.LocationLabel).Text = CyrafenView.CityStateProperty;
+					RunOnUiThread(() => FindViewById<TextView> (Resource.Id.LocationLabel).Text = CyrafenView.CityStateProperty);
 					data = Common.GetUnemployment (CyrafenView.AddressProperty, CyrafenView._PropertyLatitude, CyrafenView._PropertyLongitude, Constants.RADIUS);
 				} else {
-					FindViewById<TextView> (Resource.Id.LocationLabel).Text = CyrafenView.citytext;
+					RunOnUiThread(() => FindViewById<TextView> (Resource.Id.LocationLabel).Text = CyrafenView.citytext);
 					data = Common.GetUnemployment (CyrafenView.searchtext, CyrafenView._Latitude,CyrafenView._Longitude, Constants.RADIUS);
 				}
 			}).ContinueWith((t) =>{

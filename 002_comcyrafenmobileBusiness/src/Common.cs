@@ -815,7 +815,7 @@ namespace com.cyrafen.mobile.Business
 					try
 					{
 						int valueInt = int.Parse(value);
-						return valueInt.ToString("#,##");
+						return valueInt.ToString("#,##0");
 					}
 					catch
 					{

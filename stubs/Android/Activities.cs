@@ -305,6 +305,15 @@ namespace Android.App
 			return View.Cast<T>(FindViewById(id));
 		}
 
+		/// <summary>Runs the action at once on the main thread, else posts it there.</summary>
+		public void RunOnUiThread(Action action)
+		{
+			if (Android.OS.Looper.IsMain)
+				action();
+			else
+				Android.OS.Looper.Post(action);
+		}
+
 		/// <summary>Posts the removal; a second call does nothing.</summary>
 		public virtual void Finish()
 		{

@@ -1,5 +1,6 @@
 // Stand-in for Android.Views: the view tree (View, ViewGroup with its LayoutParams), clicks, touch and key
-// events, the ViewTreeObserver's global layout listeners, and the window manager with its one display.
+// events, the ViewTreeObserver's global layout listeners, and the window manager with its one display. As on a
+// phone, a view is changed on the main thread only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,13 +56,13 @@ namespace Android.Views
 		public ViewStates Visibility
 		{
 			get { return visibility; }
-			set { visibility = value; Android.OS.Looper.Dirty = true; }
+			set { Changed(); visibility = value; }
 		}
 
 		public ViewGroup.LayoutParams LayoutParameters
 		{
 			get { return layoutParameters; }
-			set { layoutParameters = value; Android.OS.Looper.Dirty = true; }
+			set { Changed(); layoutParameters = value; }
 		}
 
 		/// <summary>Sizes come from the layout parameters: a fixed size, else the parent's, else the display's.</summary>
@@ -106,7 +107,15 @@ namespace Android.Views
 		public void SetBackgroundColor(Color color) { Background = color; }
 		public void SetPadding(int left, int top, int right, int bottom) { }
 		public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
-		public void StartAnimation(Android.Views.Animations.Animation animation) { Animation = animation; }
+		public void StartAnimation(Android.Views.Animations.Animation animation) { Changed(); Animation = animation; }
+
+		/// <summary>A change to the view tree: as on a phone, only the main thread may make it; a layout pass follows.</summary>
+		internal static void Changed()
+		{
+			if (!Android.OS.Looper.IsMain)
+				throw new Java.Lang.RuntimeException("Only the original thread that created a view hierarchy can touch its views.");
+			Android.OS.Looper.Dirty = true;
+		}
 
 		public View FindViewById(int id)
 		{
@@ -172,17 +181,17 @@ namespace Android.Views
 		{
 			if (child.Parent != null)
 				throw new Java.Lang.RuntimeException("The specified child already has a parent. You must call removeView() on the child's parent first.");
+			Changed();
 			child.Parent = this;
 			Children.Add(child);
-			Android.OS.Looper.Dirty = true;
 		}
 
 		public void RemoveAllViews()
 		{
+			Changed();
 			foreach (var child in Children)
 				child.Parent = null;
 			Children.Clear();
-			Android.OS.Looper.Dirty = true;
 		}
 
 		public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) { }

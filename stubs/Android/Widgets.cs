@@ -59,7 +59,7 @@ namespace Android.Widget
 		public string Text
 		{
 			get { return text; }
-			set { text = value ?? ""; Android.OS.Looper.Dirty = true; }
+			set { Changed(); text = value ?? ""; }
 		}
 
 		public Color TextColor { get; private set; }
@@ -89,7 +89,7 @@ namespace Android.Widget
 
 		public Drawable Drawable { get; private set; }
 
-		internal void SetImage(Drawable drawable) { Drawable = drawable; Url = null; }
+		internal void SetImage(Drawable drawable) { Changed(); Drawable = drawable; Url = null; }
 		public void SetImageResource(int resId) { SetImage(resId == 0 ? null : Drawable.FromResource(resId)); }
 		public void SetImageBitmap(Bitmap bm) { SetImage(bm == null ? null : new BitmapDrawable(bm)); }
 	}
@@ -166,7 +166,7 @@ namespace Android.Widget
 		public IListAdapter Adapter
 		{
 			get { return adapter; }
-			set { adapter = value; stale = true; Android.OS.Looper.Dirty = true; }
+			set { Changed(); adapter = value; stale = true; }
 		}
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
