@@ -97,9 +97,9 @@ namespace com.cyrafen.mobile.Business
 					JObject jsonObj = JObject.Parse(strResult);
 
 					//-- Get See More
-					SeeMore = (((JToken)jsonObj).SelectToken("url_to_city").Value<string>());
+					SeeMore = (jsonObj.SelectToken("url_to_city").Value<string>());
 
-					JArray jArray = ((JToken)jsonObj).SelectToken("offenders").Value<JArray>();
+					JArray jArray = jsonObj.SelectToken("offenders").Value<JArray>();
 					if (jArray != null)
 					{
 						foreach (JToken jToken in jArray)
@@ -134,8 +134,8 @@ namespace com.cyrafen.mobile.Business
 					oOffender = Offender.Parse(jsonObj);
 
 					//-- Get Aliases
-					if (((JToken)jsonObj).SelectToken("aliases") != null) {
-						JArray aliases = JArray.Parse(((JToken)jsonObj).SelectToken("aliases").ToString());
+					if (jsonObj.SelectToken("aliases") != null) {
+						JArray aliases = JArray.Parse(jsonObj.SelectToken("aliases").ToString());
 						oOffender.Aliases = string.Empty;
 						foreach (JToken alias in aliases) {
 							string strAlias = (alias).ToString ();
@@ -149,9 +149,9 @@ namespace com.cyrafen.mobile.Business
 					}
 
 					//-- Get Offense
-					if (((JToken)jsonObj).SelectToken("offenses") != null)
+					if (jsonObj.SelectToken("offenses") != null)
 					{
-						JArray offenses = JArray.Parse(((JToken)jsonObj).SelectToken("offenses").ToString());
+						JArray offenses = JArray.Parse(jsonObj.SelectToken("offenses").ToString());
 						foreach (JToken offense in offenses) {	
 							Offense oOffense = new Offense();
 							if (!IsNullOrEmptyToken(offense.SelectToken("offense"))) {
@@ -195,9 +195,9 @@ namespace com.cyrafen.mobile.Business
 					JObject jsonObj = JObject.Parse(strResult);
 
 					//-- Get See More
-					SeeMore = (((JToken)jsonObj).SelectToken("url_to_city").Value<string>());
+					SeeMore = (jsonObj.SelectToken("url_to_city").Value<string>());
 
-					JArray jArray = ((JToken)jsonObj).SelectToken("schools").Value<JArray>();
+					JArray jArray = jsonObj.SelectToken("schools").Value<JArray>();
 					if (jArray != null)
 					{
 						foreach (JToken jToken in jArray)
@@ -365,7 +365,7 @@ namespace com.cyrafen.mobile.Business
 					//-- CityPopuplation
 					try
 					{
-						oPopulation.CityPopuplation = ParseValueToString((((JToken)jsonObj).SelectToken("City").SelectToken("Population")["Total Population"].SelectToken("Total").SelectToken("number")).Value<string>());
+						oPopulation.CityPopuplation = ParseValueToString((jsonObj.SelectToken("City").SelectToken("Population")["Total Population"].SelectToken("Total").SelectToken("number")).Value<string>());
 					}
 					catch (Exception ex)
 					{
@@ -377,8 +377,8 @@ namespace com.cyrafen.mobile.Business
 					oPopulationItem.Demographic = "Bachelors Degree or Higher";
 					try
 					{
-						oPopulationItem.City = (((JToken)jsonObj).SelectToken("City")["Educational Attainment"]["Population 25 years and over"]["Bachelor's Degree"].SelectToken("percent")).Value<string>() + "%";
-						oPopulationItem.National = (((JToken)jsonObj).SelectToken("National")["Educational Attainment"]["Population 25 years and over"]["Bachelor's Degree"].SelectToken("percent")).Value<string>() + "%";	
+						oPopulationItem.City = (jsonObj.SelectToken("City")["Educational Attainment"]["Population 25 years and over"]["Bachelor's Degree"].SelectToken("percent")).Value<string>() + "%";
+						oPopulationItem.National = (jsonObj.SelectToken("National")["Educational Attainment"]["Population 25 years and over"]["Bachelor's Degree"].SelectToken("percent")).Value<string>() + "%";	
 					}
 					catch (Exception ex)
 					{
@@ -391,8 +391,8 @@ namespace com.cyrafen.mobile.Business
 					oPopulationItem.Demographic = "Median Household Income";
 					try
 					{
-						oPopulationItem.City = "$" + ParseValueToString((((JToken)jsonObj).SelectToken("City").SelectToken("Income")["Income and benefits"]["Median household income"].SelectToken("number")).Value<string>());
-						oPopulationItem.National = "$" + ParseValueToString((((JToken)jsonObj).SelectToken("National").SelectToken("Income")["Income and benefits"]["Median household income"].SelectToken("number")).Value<string>());
+						oPopulationItem.City = "$" + ParseValueToString((jsonObj.SelectToken("City").SelectToken("Income")["Income and benefits"]["Median household income"].SelectToken("number")).Value<string>());
+						oPopulationItem.National = "$" + ParseValueToString((jsonObj.SelectToken("National").SelectToken("Income")["Income and benefits"]["Median household income"].SelectToken("number")).Value<string>());
 					}
 					catch (Exception ex)
 					{
@@ -405,8 +405,8 @@ namespace com.cyrafen.mobile.Business
 					oPopulationItem.Demographic = "Vacant Housing Units";
 					try
 					{
-						oPopulationItem.City = ((((JToken)jsonObj).SelectToken("City").SelectToken("Housing")["Housing Occupancy"]["Vacant Housing Units"].SelectToken("percent")).Value<string>()) + "%";
-						oPopulationItem.National = ((((JToken)jsonObj).SelectToken("National").SelectToken("Housing")["Housing Occupancy"]["Vacant Housing Units"].SelectToken("percent")).Value<string>()) + "%";
+						oPopulationItem.City = ((jsonObj.SelectToken("City").SelectToken("Housing")["Housing Occupancy"]["Vacant Housing Units"].SelectToken("percent")).Value<string>()) + "%";
+						oPopulationItem.National = ((jsonObj.SelectToken("National").SelectToken("Housing")["Housing Occupancy"]["Vacant Housing Units"].SelectToken("percent")).Value<string>()) + "%";
 					}
 					catch (Exception ex)
 					{
@@ -419,8 +419,8 @@ namespace com.cyrafen.mobile.Business
 					oPopulationItem.Demographic = "Median Property Value";
 					try
 					{
-						oPopulationItem.City = "$" + ParseValueToString(((((JToken)jsonObj).SelectToken("City").SelectToken("Housing").SelectToken("Value")["Median Dollars"].SelectToken("number")).Value<string>()));
-						oPopulationItem.National = "$" + ParseValueToString(((((JToken)jsonObj).SelectToken("National").SelectToken("Housing").SelectToken("Value")["Median Dollars"].SelectToken("number")).Value<string>()));
+						oPopulationItem.City = "$" + ParseValueToString(((jsonObj.SelectToken("City").SelectToken("Housing").SelectToken("Value")["Median Dollars"].SelectToken("number")).Value<string>()));
+						oPopulationItem.National = "$" + ParseValueToString(((jsonObj.SelectToken("National").SelectToken("Housing").SelectToken("Value")["Median Dollars"].SelectToken("number")).Value<string>()));
 					}
 					catch (Exception ex)
 					{
@@ -433,8 +433,8 @@ namespace com.cyrafen.mobile.Business
 					oPopulationItem.Demographic = "Median Monthly Rent";
 					try
 					{
-						oPopulationItem.City = "$" + ParseValueToString(((((JToken)jsonObj).SelectToken("City").SelectToken("Housing")["Gross Rent"]["Median Dollars"].SelectToken("number")).Value<string>()));
-						oPopulationItem.National = "$" + ParseValueToString(((((JToken)jsonObj).SelectToken("National").SelectToken("Housing")["Gross Rent"]["Median Dollars"].SelectToken("number")).Value<string>()));
+						oPopulationItem.City = "$" + ParseValueToString(((jsonObj.SelectToken("City").SelectToken("Housing")["Gross Rent"]["Median Dollars"].SelectToken("number")).Value<string>()));
+						oPopulationItem.National = "$" + ParseValueToString(((jsonObj.SelectToken("National").SelectToken("Housing")["Gross Rent"]["Median Dollars"].SelectToken("number")).Value<string>()));
 
 					}
 					catch (Exception ex)

@@ -43,16 +43,16 @@ namespace com.cyrafen.mobile
 				pw = new PopupWindow (popupView, width, height, true);
 				pw.ShowAtLocation (_appsettingview, GravityFlags.Center, 0, 0);
 
-				((View)popupView.FindViewById<LinearLayout> (Resource.Id.linearradius)).Click += OnClosePopup;
-				((View)popupView.FindViewById<TextView> (Resource.Id.Done)).Click += OnClosePopup;
+				popupView.FindViewById<LinearLayout> (Resource.Id.linearradius).Click += OnClosePopup;
+				popupView.FindViewById<TextView> (Resource.Id.Done).Click += OnClosePopup;
 
-				((View)popupView.FindViewById<TextView> (Resource.Id.txtradius1)).Click += (object sender1, EventArgs e1) => {
+				popupView.FindViewById<TextView> (Resource.Id.txtradius1).Click += (object sender1, EventArgs e1) => {
 					saveradius (1);
 				};
-				((View)popupView.FindViewById<TextView> (Resource.Id.txtradius2)).Click += (object sender1, EventArgs e1) => {
+				popupView.FindViewById<TextView> (Resource.Id.txtradius2).Click += (object sender1, EventArgs e1) => {
 					saveradius (2);
 				};
-				((View)popupView.FindViewById<TextView> (Resource.Id.txtradius5)).Click += (object sender1, EventArgs e1) => {
+				popupView.FindViewById<TextView> (Resource.Id.txtradius5).Click += (object sender1, EventArgs e1) => {
 					saveradius (5);
 				};
 			};

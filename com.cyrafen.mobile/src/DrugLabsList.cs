@@ -63,16 +63,16 @@ namespace com.cyrafen.mobile
 			}).ContinueWith (t => {
 				// UI-bound work
 				LoadData ();
-				this.FindViewById ((int)Resource.Id.Linerlayout7).Visibility = ViewStates.Gone;
+				this.FindViewById (Resource.Id.Linerlayout7).Visibility = ViewStates.Gone;
 
 				// An empty result shows the no-data message with the radius in effect, telling the
 				// user to widen the search radius.
 				if (data.Count == 0) {
 					FindViewById<TextView> (Resource.Id.messageNodata).Text = "Great News! " +
 					"Currently, our records indicate that there have been 0 former drug labs within " + Constants.RADIUS + " miles" + " of this location. Widen your search radius in the app settings menu to expand your results.";
-					((View)FindViewById<RelativeLayout> (Resource.Id.backtext)).Visibility = ViewStates.Visible;
+					FindViewById<RelativeLayout> (Resource.Id.backtext).Visibility = ViewStates.Visible;
 				} else {
-					((View)FindViewById<RelativeLayout> (Resource.Id.backtext)).Visibility = ViewStates.Gone;
+					FindViewById<RelativeLayout> (Resource.Id.backtext).Visibility = ViewStates.Gone;
 				}
 			}, TaskScheduler.FromCurrentSynchronizationContext ());  // We're scheduling it to execute on the same thread as 'this'.
 		}
@@ -89,7 +89,7 @@ namespace com.cyrafen.mobile
 			if (!CyrafenView.isProperty) {
 				if ((lat != CyrafenView._Latitude) || (lon != CyrafenView._Longitude)) {
 
-					this.FindViewById ((int)Resource.Id.Linerlayout7).Visibility = ViewStates.Visible;
+					this.FindViewById (Resource.Id.Linerlayout7).Visibility = ViewStates.Visible;
 					CyrafenView.loadingAnimation (this);
 
 					Task.Factory.StartNew (() => {
@@ -105,16 +105,16 @@ namespace com.cyrafen.mobile
 					}).ContinueWith (t => {
 						// UI-bound work
 						ReloadData ();
-						this.FindViewById ((int)Resource.Id.Linerlayout7).Visibility = ViewStates.Gone;
+						this.FindViewById (Resource.Id.Linerlayout7).Visibility = ViewStates.Gone;
 
 
 
 						if (data.Count == 0) {
 							FindViewById<TextView> (Resource.Id.messageNodata).Text = "Great News! " +
 					"Currently, our records indicate that there have been 0 former drug labs within " + Constants.RADIUS + " miles" + " of this location. Widen your search radius in the app settings menu to expand your results.";
-							((View)FindViewById<RelativeLayout> (Resource.Id.backtext)).Visibility = ViewStates.Visible;
+							FindViewById<RelativeLayout> (Resource.Id.backtext).Visibility = ViewStates.Visible;
 						} else {
-							((View)FindViewById<RelativeLayout> (Resource.Id.backtext)).Visibility = ViewStates.Gone;
+							FindViewById<RelativeLayout> (Resource.Id.backtext).Visibility = ViewStates.Gone;
 						}
 					}, TaskScheduler.FromCurrentSynchronizationContext ());  // We're scheduling it to execute on the same thread as 'this'.
 				}

@@ -67,7 +67,7 @@ namespace com.cyrafen.mobile
 			Task.Factory.StartNew(() =>{
 				// SeeMore is filled by ref. A non-empty value adds one extra "see more" row after
 				// the last offender.
-				data = Common.GetOffendersList(address,lat,lon,(float)Constants.RADIUS,ref SeeMore);
+				data = Common.GetOffendersList(address,lat,lon,Constants.RADIUS,ref SeeMore);
 			}).ContinueWith (t => {
 				LoadData();
 				if (data.Count == 0) {
@@ -103,7 +103,7 @@ namespace com.cyrafen.mobile
 						lat = CyrafenView._Latitude;
 						lon = CyrafenView._Longitude;
 						address = CyrafenView.citytext;
-						data = Common.GetOffendersList(address,lat,lon,(float)Constants.RADIUS,ref SeeMore);
+						data = Common.GetOffendersList(address,lat,lon,Constants.RADIUS,ref SeeMore);
 					}).ContinueWith (t => {
 						ReloadData();
 						
@@ -125,13 +125,13 @@ namespace com.cyrafen.mobile
 		/// LoadData stay in place, so they must not be attached again here.
 		/// </summary>
 		private void ReloadData () {
-            TextView header = (TextView)FindViewById<TextView>(Resource.Id.Navigation_HeaderTitle);
+            TextView header = FindViewById<TextView>(Resource.Id.Navigation_HeaderTitle);
 			header.Text = CyrafenView.texttitle;
 
 			TextView tvOffendar = (TextView)FindViewById(Resource.Id.tvOffendar);
 			tvOffendar.Text = "Nearest " + data.Count + " Offender";
 
-			var lvOffendar = (ListView)this.FindViewById<ListView>(Resource.Id.lvOffendar);
+			var lvOffendar = this.FindViewById<ListView>(Resource.Id.lvOffendar);
 			bool showSeeMore = !string.IsNullOrEmpty(SeeMore);
 			lvOffendar.Adapter = new OffenderListviewAdapter(this, data, showSeeMore);
 		}
@@ -141,7 +141,7 @@ namespace com.cyrafen.mobile
 			TextView tvOffendar = (TextView)FindViewById(Resource.Id.tvOffendar);
 			tvOffendar.Text = "Nearest " + data.Count + " Offender";
 
-			var lvOffendar = (ListView)this.FindViewById<ListView>(Resource.Id.lvOffendar);
+			var lvOffendar = this.FindViewById<ListView>(Resource.Id.lvOffendar);
 			bool showSeeMore = !string.IsNullOrEmpty(SeeMore);
 			lvOffendar.Adapter = new OffenderListviewAdapter(this, data, showSeeMore);
 			lvOffendar.ItemClick += (object sender, AdapterView.ItemClickEventArgs e) => {

@@ -29,7 +29,7 @@ namespace com.cyrafen.mobile
                 string oneArray = mylist.ElementAt(indexSelect);
                 mylist.RemoveAt(indexSelect);
                 mylist.Insert(0, oneArray);
-                Settings.SetRecentSearchList((List<string>)mylist);
+                Settings.SetRecentSearchList(mylist);
                 return oneArray;
             }
             catch (Exception ex)
@@ -43,7 +43,7 @@ namespace com.cyrafen.mobile
             try
             {
                 List<string> mylist = Settings.GetRecentSearchList();
-                int resultcheking = checkingIslist((List<string>)mylist, textSearch);
+                int resultcheking = checkingIslist(mylist, textSearch);
 
                 // New search goes to the front; the list is then trimmed so a sixth entry drops
                 // the oldest.
@@ -56,7 +56,7 @@ namespace com.cyrafen.mobile
                         mylist.RemoveAt(5);
                     }
 
-                    Settings.SetRecentSearchList((List<string>)mylist);
+                    Settings.SetRecentSearchList(mylist);
                 }
                 else
                 {

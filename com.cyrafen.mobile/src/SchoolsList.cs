@@ -63,7 +63,7 @@ namespace com.cyrafen.mobile
 				}
 				// SeeMore is filled by ref. A non-empty value adds one extra "see more" row after
 				// the last school.
-				data = Common.GetSchoolList(address,lat,lon,(float)Constants.RADIUS, ref SeeMore);
+				data = Common.GetSchoolList(address,lat,lon,Constants.RADIUS, ref SeeMore);
 			}).ContinueWith (t => {
 				LoadData();
 				
@@ -94,7 +94,7 @@ namespace com.cyrafen.mobile
 						lat = CyrafenView._Latitude;
 						lon = CyrafenView._Longitude;
 						address = CyrafenView.citytext;
-						data = Common.GetSchoolList(address,lat,lon,(float)Constants.RADIUS,ref SeeMore);
+						data = Common.GetSchoolList(address,lat,lon,Constants.RADIUS,ref SeeMore);
 					}).ContinueWith (t => {
 						ReloadData();					
 						FindViewById(Resource.Id.loadingPanel).Visibility = ViewStates.Gone;
@@ -111,7 +111,7 @@ namespace com.cyrafen.mobile
 		}
 
 		private void ReloadData () {	
-			TextView header = (TextView)FindViewById<TextView>(Resource.Id.Navigation_HeaderTitle);
+			TextView header = FindViewById<TextView>(Resource.Id.Navigation_HeaderTitle);
 			header.Text = CyrafenView.texttitle;
 
 			TextView tvOffendar = (TextView)FindViewById(Resource.Id.tvOffendar);

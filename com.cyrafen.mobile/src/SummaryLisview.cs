@@ -464,7 +464,7 @@ namespace com.cyrafen.mobile
                 int scrollX = v.ScrollX;
                 // Each home in the strip is taken to be an equal share of the content width. For
                 // example, with content 2000 px wide and 5 homes, each slot is 400 px.
-                int temp = ((ViewGroup)svHome).GetChildAt (0).Width/summary.Propertys.Count;
+                int temp = svHome.GetChildAt (0).Width/summary.Propertys.Count;
                 // The snap threshold is 40% of a slot; with 400 px slots it is 160 px. A release
                 // at scrollX 950 gives slot 2 with 150 px past it, which is under 160, so the
                 // strip snaps back to 800. At scrollX 970 the overshoot is 170, so it advances to

@@ -42,14 +42,14 @@ namespace com.cyrafen.mobile
 			int with = WindowManager.DefaultDisplay.Width - 20;
 
 
-			((View)FindViewById<LinearLayout> (Resource.Id.linear_Recent)).LayoutParameters.Width = with / 3;
+			FindViewById<LinearLayout> (Resource.Id.linear_Recent).LayoutParameters.Width = with / 3;
 			
 			with = with - with / 3;
-			((View)FindViewById<LinearLayout> (Resource.Id.linear_Largest)).LayoutParameters.Width = with / 3;
+			FindViewById<LinearLayout> (Resource.Id.linear_Largest).LayoutParameters.Width = with / 3;
 
-			((View)FindViewById<LinearLayout> (Resource.Id.linear_LargestMag)).LayoutParameters.Width = with / 3;
+			FindViewById<LinearLayout> (Resource.Id.linear_LargestMag).LayoutParameters.Width = with / 3;
 
-			((View)FindViewById<LinearLayout> (Resource.Id.linear_LargestClosest)).LayoutParameters.Width = with / 3;
+			FindViewById<LinearLayout> (Resource.Id.linear_LargestClosest).LayoutParameters.Width = with / 3;
 
 			CyrafenView.loadingAnimation (this);
 
@@ -80,7 +80,7 @@ namespace com.cyrafen.mobile
 
 				loaddata();
 				// The loading view is hidden only after loaddata has filled the views.
-				this.FindViewById ((int)Resource.Id.Linerlayout7).Visibility = ViewStates.Gone;
+				this.FindViewById (Resource.Id.Linerlayout7).Visibility = ViewStates.Gone;
 			
 			}, TaskScheduler.FromCurrentSynchronizationContext ());  // We're scheduling it to execute on the same thread as 'this'.
 		}
