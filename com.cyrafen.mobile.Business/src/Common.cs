@@ -473,7 +473,6 @@ namespace com.cyrafen.mobile.Business
 
                         foreach (JToken jToken in jsonObj)
                         {
-                            oDrugLab = new DrugLab();
                             oDrugLab = DrugLab.Parse(jToken);
                             lstDrugLab.Add(oDrugLab);
                         }
@@ -515,8 +514,7 @@ namespace com.cyrafen.mobile.Business
 								JObject joOccurrence = (JObject)json.Value;
 								foreach (JProperty jProperty in joOccurrence.Properties())
 								{
-									EarthquakeOcc oEarthquakeOcc = new EarthquakeOcc();
-									oEarthquakeOcc = EarthquakeOcc.Parse(jProperty);
+									EarthquakeOcc oEarthquakeOcc = EarthquakeOcc.Parse(jProperty);
 									oEarthquake.liOccurrence.Add(oEarthquakeOcc);
 								}
 								joOccurrence = null;
@@ -547,8 +545,7 @@ namespace com.cyrafen.mobile.Business
 									JArray jArray = (JArray)json.Value;
 									foreach (JToken jToken in jArray)
 									{
-										PointEarthquake oPointEarthquake = new PointEarthquake();
-										oPointEarthquake = PointEarthquake.Parse(jToken);
+										PointEarthquake oPointEarthquake = PointEarthquake.Parse(jToken);
 										oEarthquake.liPoints.Add(oPointEarthquake);
 									}
 								}
@@ -610,8 +607,7 @@ namespace com.cyrafen.mobile.Business
 									JArray jArray = (JArray)json.Value;
 									foreach (JToken jToken in jArray)
 									{
-										PointTornado oPointTornado = new PointTornado();
-										oPointTornado = PointTornado.Parse(jToken);
+										PointTornado oPointTornado = PointTornado.Parse(jToken);
 										oTornado.liPoints.Add(oPointTornado);
 									}
 								}
@@ -623,8 +619,7 @@ namespace com.cyrafen.mobile.Business
 									JObject joHistory = (JObject)json.Value;
 									foreach (JProperty jProperty in joHistory.Properties())
 									{
-										EarthquakeOcc oEarthquakeOcc = new EarthquakeOcc();
-										oEarthquakeOcc = EarthquakeOcc.Parse(jProperty);
+										EarthquakeOcc oEarthquakeOcc = EarthquakeOcc.Parse(jProperty);
 										oTornado.liHistory.Add(oEarthquakeOcc);
 									}
 								}

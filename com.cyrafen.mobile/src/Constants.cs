@@ -12,7 +12,6 @@ namespace com.cyrafen.mobile
 		/// </summary>
 		public static int RADIUS{get{ 
 
-				Settings.GetSearchRadius ();
 				if (Settings.GetSearchRadius () == 0) {
 					return 2;
 				}	

@@ -176,18 +176,6 @@ namespace com.cyrafen.mobile
         <div class=""note"">* 100 is national average. Greater than 100 means higher crimes, less than 100 means less crimes.</div>
     </div>";
 				
-				// Holds the nine indices in the same order as the chart rows. The result is not
-				// inserted into the HTML.
-				string dataCrime =@"[{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}]";
-					   dataCrime = string.Format(dataCrime,oCrimeInfo.ViolentIndex,
-					   		 										oCrimeInfo.MurderIndex,
-						 											oCrimeInfo.Forciblerapeindex ,
-						 											oCrimeInfo.RobberyIndex ,
-						 											oCrimeInfo.AssaultIndex ,
-						 											oCrimeInfo.PropertyIndex ,
-						 											oCrimeInfo.BurglaryIndex ,
-						 											oCrimeInfo.LarcenyIndex ,
-						 											oCrimeInfo.MotorIndex);
 
 						
 						html = html.Replace("[ScriptmorrisChart]", Constants.ScriptBarChart());

@@ -294,7 +294,6 @@ namespace com.cyrafen.mobile
                             // GetProperties() array that CreateItemList walked, so row order and
                             // property order must stay identical for the right screen to open.
                             PropertyInfo prop1 = type.GetProperties()[e.Id];
-                            prop1.GetValue(summary);
                             switch (prop1.Name)
                             {
                                 case OFFENDER:

@@ -284,7 +284,6 @@ namespace com.cyrafen.mobile
                                     // that CreateItemList walked. This only matches while the
                                     // adapter reports each row's position as its id.
                                     PropertyInfo prop = type.GetProperties()[e.Id];
-                                    object value = prop.GetValue(summary);
                                     switch(prop.Name)
                                     {
                                         case OFFENDER: {
@@ -424,9 +423,6 @@ namespace com.cyrafen.mobile
                                     {
                                         return;
                                     }
-                                    // id is read from the view's Tag but not used; the parcel id
-                                    // passed on comes from tmpProp.
-                                    string id = (string)((View)sender).Tag;
 
                                     Intent i = new Intent(this, typeof(PropertyDetail));
                                     i.PutExtra("id", tmpProp.PropertyParcelID);

@@ -666,10 +666,9 @@ namespace com.cyrafen.mobile
 
                     imgIcon.SetImageResource(Resource.Drawable.offenderball);
 
-                    Bitmap bitmap = null;
                     // The photo is fetched synchronously here, and the popup is not shown until it
                     // returns.
-                    bitmap = CyrafenView.GetImageBitmapFromUrl(offender.PhotoUrl);
+                    Bitmap bitmap = CyrafenView.GetImageBitmapFromUrl(offender.PhotoUrl);
                     imgIcon.SetImageBitmap(bitmap);
 
                     Task.Factory.StartNew(() =>

@@ -125,7 +125,6 @@ Morris.Line({
 							LinearMorris = LinearMorris + itemmorris;
 						}
 						LinearMorris = LinearMorris + "]";
-						int countmorris = data.liObUnemployment.Count;
 						 
 						
 							FindViewById<TextView>(Resource.Id.GradeLabel).Text = data.grade;
