@@ -133,7 +133,7 @@ namespace com.cyrafen.mobile
 		{
 			InputMethodManager imm = (InputMethodManager) _context.GetSystemService(Context.InputMethodService);
 
-			return imm.HideSoftInputFromWindow (input.WindowToken, 0);
+			return imm.HideSoftInputFromWindow (input.WindowToken, HideSoftInputFlags.None);
 					
 		}
 

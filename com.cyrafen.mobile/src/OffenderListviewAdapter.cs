@@ -130,7 +130,7 @@ namespace com.cyrafen.mobile
                     }
                     else
                     {
-                        rowRessult.SetBackgroundColor(Color.Rgb(255, 255, 255));
+                        rowRessult.SetBackgroundColor(Color.White);
                     }
                    
                     // Falls back to the avatar drawable while the photo loads or when it cannot be

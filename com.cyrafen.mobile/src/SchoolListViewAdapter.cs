@@ -130,7 +130,7 @@ namespace com.cyrafen.mobile
                     }
                     else
                     {
-                        rowRessult.SetBackgroundColor(Color.Rgb(255, 255, 255));
+                        rowRessult.SetBackgroundColor(Color.White);
                     }
 
                     /* Image Size matches with Detail */

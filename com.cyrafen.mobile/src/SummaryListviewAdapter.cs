@@ -70,7 +70,7 @@ namespace com.cyrafen.mobile
 			if (position % 2 == 0) {
                 view.SetBackgroundColor(Android.Graphics.Color.Rgb(244,244,244));
             } else {
-                view.SetBackgroundColor(Android.Graphics.Color.Rgb(255,255,255));
+                view.SetBackgroundColor(Android.Graphics.Color.White);
             }
 
             return view;

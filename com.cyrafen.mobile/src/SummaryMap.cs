@@ -647,9 +647,7 @@ namespace com.cyrafen.mobile
         {
             try
             {
-                // The arguments are -1 and -2, which are Android's MATCH_PARENT width and
-                // WRAP_CONTENT height, with a weight of 1.
-                var param = new LinearLayout.LayoutParams(-1, -2, 1);
+                var param = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent, 1);
                 param.SetMargins(10, 0, 10, 0);
 
                 var obj = markerData[marker.Id];
@@ -714,8 +712,8 @@ namespace com.cyrafen.mobile
                     title.Text = "Date: " + tornado.Date;
                     content.Text = "Scale: F" + tornado.force;
                     // Tornado and earthquake popups have no detail screen. The width shrinks to
-                    // WRAP_CONTENT (-2) and the detail arrow is removed.
-                    param.Width = -2;
+                    // the content and the detail arrow is removed.
+                    param.Width = ViewGroup.LayoutParams.WrapContent;
                     ret.FindViewById(Resource.Id.viewDetail).Visibility = ViewStates.Gone;
                 }
                 else if (obj is PointEarthquake)
@@ -726,7 +724,7 @@ namespace com.cyrafen.mobile
 
                     title.Text = "Date: " + earthquake.Date;
                     content.Text = "Magnitude: " + earthquake.magnitude;
-                    param.Width = -2;
+                    param.Width = ViewGroup.LayoutParams.WrapContent;
                     ret.FindViewById(Resource.Id.viewDetail).Visibility = ViewStates.Gone;
                 }
                 ret.LayoutParameters = param;
