@@ -175,7 +175,7 @@ namespace Tests
 			Assert.All(new[] { c.ViolentCrimeGrade, c.PropertyCrimeGrade, c.TotalCrimeGrade }, g => Assert.Matches("^([A-D][+-]?|F)$", g));
 
 			var p = Common.GetPopulation(text, la, lo, 2);
-			Assert.Matches(@"^\d{1,3}(,\d{3})+$", p.CityPopuplation);
+			Assert.Matches(@"^\d{1,3}(,\d{3})+$", p.CityPopulation);
 			Assert.Equal(5, p.liPopulationItem.Count);
 			Assert.All(p.liPopulationItem.SelectMany(i => new[] { i.City, i.National }), v => Assert.Matches(@"^\$?[\d.,]+%?$", v));
 

@@ -362,14 +362,14 @@ namespace com.cyrafen.mobile.Business
 
 					JObject jsonObj = JObject.Parse (strResult);
 
-					//-- CityPopuplation
+					//-- CityPopulation
 					try
 					{
-						oPopulation.CityPopuplation = ParseValueToString((jsonObj.SelectToken("City").SelectToken("Population")["Total Population"].SelectToken("Total").SelectToken("number")).Value<string>());
+						oPopulation.CityPopulation = ParseValueToString((jsonObj.SelectToken("City").SelectToken("Population")["Total Population"].SelectToken("Total").SelectToken("number")).Value<string>());
 					}
 					catch (Exception ex)
 					{
-						Log(TAG, "GetPopulation_CityPopuplation", ex.Message.ToString(), ex.ToString());			
+						Log(TAG, "GetPopulation_CityPopulation", ex.Message.ToString(), ex.ToString());			
 					}
 
 					PopulationItem oPopulationItem = new PopulationItem ();
@@ -769,7 +769,7 @@ namespace com.cyrafen.mobile.Business
 		{
 			string strLog = "{0}---{1}---{2}---{3}---{4}";
 			Console.WriteLine (string.Format(strLog, DateTime.Now.ToLongDateString(), Tag, Method, Description, Error));
-			setTimmer (string.Format (strLog, DateTime.Now.ToLongDateString (), Tag, Method, Description, Error));
+			setTimer (string.Format (strLog, DateTime.Now.ToLongDateString (), Tag, Method, Description, Error));
 		}
 
 		public static bool IsNullOrEmptyToken(JToken token)
@@ -789,7 +789,7 @@ namespace com.cyrafen.mobile.Business
 			})).Start ();
 		}
 
-		private static void setTimmer (string myTag)
+		private static void setTimer (string myTag)
 		{
 			System.Timers.Timer _timer = new System.Timers.Timer ();
 			_timer.Interval = 1000;

@@ -8,13 +8,13 @@ namespace com.cyrafen.mobile.Business
     /// </summary>
     public class Population
     {
-        public string CityPopuplation { get; set; }
+        public string CityPopulation { get; set; }
 
         public List<PopulationItem> liPopulationItem { get; set; }
 
         public Population()
         {
-            CityPopuplation = "0";
+            CityPopulation = "0";
             liPopulationItem = new List<PopulationItem>();
         }
     }

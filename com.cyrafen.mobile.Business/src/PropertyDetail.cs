@@ -69,7 +69,7 @@ namespace com.cyrafen.mobile.Business
         /// </summary>
         public static PropertyDetail Parse(JToken json)
         {
-            PropertyDetail pAddress = new PropertyDetail();
+            PropertyDetail pPropertyDetail = new PropertyDetail();
 
             if (json != null)
             {
@@ -79,79 +79,79 @@ namespace com.cyrafen.mobile.Business
                     // they must match the server exactly.
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("description")))
                     {
-                        pAddress.description = json.SelectToken("description").Value<string>();
+                        pPropertyDetail.description = json.SelectToken("description").Value<string>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("City")))
                     {
-                        pAddress.City = json.SelectToken("City").Value<string>();
+                        pPropertyDetail.City = json.SelectToken("City").Value<string>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("State")))
                     {
-                        pAddress.State = json.SelectToken("State").Value<string>();
+                        pPropertyDetail.State = json.SelectToken("State").Value<string>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("Zip")))
                     {
-                        pAddress.Zip = json.SelectToken("Zip").Value<string>();
+                        pPropertyDetail.Zip = json.SelectToken("Zip").Value<string>();
                     }
 
                     // A non-numeric latitude throws here, which also skips longitude and every
                     // later field, leaving them at their defaults.
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("latitude")))
                     {
-                        pAddress.Latitude = json.SelectToken("latitude").Value<double>();
+                        pPropertyDetail.Latitude = json.SelectToken("latitude").Value<double>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("longitude")))
                     {
-                        pAddress.Longitude = json.SelectToken("longitude").Value<double>();
+                        pPropertyDetail.Longitude = json.SelectToken("longitude").Value<double>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("beds")))
                     {
-                        pAddress.beds = json.SelectToken("beds").Value<string>();
+                        pPropertyDetail.beds = json.SelectToken("beds").Value<string>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("baths")))
                     {
-                        pAddress.baths = json.SelectToken("baths").Value<string>();
+                        pPropertyDetail.baths = json.SelectToken("baths").Value<string>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("squareFeet")))
                     {
-                        pAddress.squareFeet = json.SelectToken("squareFeet").Value<string>();
+                        pPropertyDetail.squareFeet = json.SelectToken("squareFeet").Value<string>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("lotSizeSqFt")))
                     {
-                        pAddress.lotSizeSqFt = json.SelectToken("lotSizeSqFt").Value<string>();
+                        pPropertyDetail.lotSizeSqFt = json.SelectToken("lotSizeSqFt").Value<string>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("yearBuilt")))
                     {
-                        pAddress.yearBuilt = json.SelectToken("yearBuilt").Value<string>();
+                        pPropertyDetail.yearBuilt = json.SelectToken("yearBuilt").Value<string>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("estimatedValue")))
                     {
-                        pAddress.estimatedValue = json.SelectToken("estimatedValue").Value<string>();
+                        pPropertyDetail.estimatedValue = json.SelectToken("estimatedValue").Value<string>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("saleDate")))
                     {
-                        pAddress.saleDate = json.SelectToken("saleDate").Value<string>();
+                        pPropertyDetail.saleDate = json.SelectToken("saleDate").Value<string>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("salePrice")))
                     {
-                        pAddress.salePrice = json.SelectToken("salePrice").Value<string>();
+                        pPropertyDetail.salePrice = json.SelectToken("salePrice").Value<string>();
                     }
 
                     if (!Common.IsNullOrEmptyToken(json.SelectToken("FullAddress")))
                     {
-                        pAddress.FullAddress = json.SelectToken("FullAddress").Value<string>();
+                        pPropertyDetail.FullAddress = json.SelectToken("FullAddress").Value<string>();
                     }
 
                 }
@@ -162,7 +162,7 @@ namespace com.cyrafen.mobile.Business
                 }
             }
 
-            return pAddress;
+            return pPropertyDetail;
         }
     }
 }

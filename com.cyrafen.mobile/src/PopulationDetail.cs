@@ -94,7 +94,7 @@ namespace com.cyrafen.mobile
             try
             {
               TextView PopulationTotal = FindViewById<TextView>(Resource.Id.TitlePopulationTotal);
-                PopulationTotal.Text = data.CityPopuplation.ToString();
+                PopulationTotal.Text = data.CityPopulation.ToString();
               
 	              // The list is driven by data.liPopulationItem through the adapter.
 	              var adapter = new PopulationListviewAdapter(this, data.liPopulationItem);
