@@ -152,7 +152,7 @@ namespace Tests
 			Phone.Tap("about_terms");
 			Phone.Tap("about_policy");
 
-			Assert.Equal(new[] { Constants.HOMEAGE, Constants.TERMPAGE, Constants.POLICYPAGE }, Phone.Browser);
+			Assert.Equal(new[] { Constants.HOMEPAGE, Constants.TERMPAGE, Constants.POLICYPAGE }, Phone.Browser);
 		}
 
 		[Fact]

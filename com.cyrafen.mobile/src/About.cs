@@ -15,7 +15,7 @@ namespace com.cyrafen.mobile
 		public About (MainActivity view)
 		{
 			_mainview = view;
-			OpenOnClick (Resource.Id.about_home, Constants.HOMEAGE);
+			OpenOnClick (Resource.Id.about_home, Constants.HOMEPAGE);
 			OpenOnClick (Resource.Id.about_terms, Constants.TERMPAGE);
 			OpenOnClick (Resource.Id.about_policy, Constants.POLICYPAGE);
 		}

@@ -25,10 +25,10 @@ namespace com.cyrafen.mobile
 			_mainview = view;
 			_appsettingview = view.FindViewById<LinearLayout> (Resource.Id.slidingSearchView12);
 			_radiusbutton = view.FindViewById<LinearLayout> (Resource.Id.linear_location);
-			createAppsestting ();
+			createAppsetting ();
 		}
 
-		void createAppsestting ()
+		void createAppsetting ()
 		{
 			// The label shows the effective radius, which is 2 when no radius has been stored.
 			_mainview.FindViewById<TextView> (Resource.Id.txtRadius).Text = Constants.RADIUS + " Miles";
@@ -70,11 +70,11 @@ namespace com.cyrafen.mobile
 		/// Returns false if storing the radius or updating the label throws; the popup then stays
 		/// open.
 		/// </summary>
-		private bool saveradius (int rarius)
+		private bool saveradius (int radius)
 		{
 			try {
-				Settings.SetSearchRadius (rarius);
-				_mainview.FindViewById<TextView> (Resource.Id.txtRadius).Text = rarius + " Miles";
+				Settings.SetSearchRadius (radius);
+				_mainview.FindViewById<TextView> (Resource.Id.txtRadius).Text = radius + " Miles";
 				if (pw  != null) {
 					pw.Dismiss ();
 				}

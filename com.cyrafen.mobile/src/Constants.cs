@@ -30,7 +30,7 @@ namespace com.cyrafen.mobile
         public static string YOURLOCATION = "Your Current Location";
         public static string CityLOCATION = "City, State Current";
         public static string NA = "N/A";
-		public static string HOMEAGE = "http://www.homedata.example";
+		public static string HOMEPAGE = "http://www.homedata.example";
 		public static string TERMPAGE ="http://www.homedata.example/termsofuse.html";
 		public static string POLICYPAGE = "http://www.homedata.example/privacypolicy.html";
 
@@ -85,7 +85,7 @@ namespace com.cyrafen.mobile
 			return css;
 		}
 
-		public static string GetURlImage(string Address,string City,string State,int size){
+		public static string GetUrlImage(string Address,string City,string State,int size){
 
 			int widthMax = 160;
 			int heightMax = 103;
@@ -100,7 +100,7 @@ namespace com.cyrafen.mobile
 			return urlImageView;
 		}
 
-		public static string GetURlImage(string Address,string City,string State,int width,int Height){
+		public static string GetUrlImage(string Address,string City,string State,int width,int Height){
 			
 			string imageSize = string.Format ("{0}x{1}", width, Height);
 			

@@ -40,17 +40,17 @@ namespace com.cyrafen.mobile
             base.OnCreate(bundle);
             // Create your application here
             SetContentView (Resource.Layout.EarthquakeDetail);
-			string adressbar="";
+			string addressbar="";
 			if (CyrafenView.isProperty) {
-				adressbar = CyrafenView.AddressProperty;
+				addressbar = CyrafenView.AddressProperty;
 			} else {
-				adressbar = CyrafenView.texttitle;
+				addressbar = CyrafenView.texttitle;
 			}
 			
 			
 			Navigation_Bar.CreateNavigation (
 				this, 
-				adressbar,
+				addressbar,
 				this.FindViewById<TextView> (Resource.Id.AddressText),
 				this.FindViewById<LinearLayout> (Resource.Id.LinearRight),
 				this.FindViewById<LinearLayout> (Resource.Id.LinearLeft),

@@ -52,55 +52,55 @@ namespace com.cyrafen.mobile
         /// </summary>
         public static int GetImageSchool(string Grade)
         {
-            int iamgeResource = 0;
+            int imageResource = 0;
             try
             {
                 switch (Grade)
                 {
                     case AP:
-                        iamgeResource = Resource.Drawable.result_yellow_aplus;
+                        imageResource = Resource.Drawable.result_yellow_aplus;
                         break;
                     case A:
-                        iamgeResource = Resource.Drawable.result_yellow_a;
+                        imageResource = Resource.Drawable.result_yellow_a;
                         break;
                     case AM:
-                        iamgeResource = Resource.Drawable.result_yellow_aminus;
+                        imageResource = Resource.Drawable.result_yellow_aminus;
                         break;
                     case BP:
-                        iamgeResource = Resource.Drawable.result_yellow_bplus;
+                        imageResource = Resource.Drawable.result_yellow_bplus;
                         break;
                     case B:
-                        iamgeResource = Resource.Drawable.result_yellow_b;
+                        imageResource = Resource.Drawable.result_yellow_b;
                         break;
                     case BM:
-                        iamgeResource = Resource.Drawable.result_yellow_bminus;
+                        imageResource = Resource.Drawable.result_yellow_bminus;
                         break;
                     case CP:
-                        iamgeResource = Resource.Drawable.result_yellow_cplus;
+                        imageResource = Resource.Drawable.result_yellow_cplus;
                         break;
                     case C:
-                        iamgeResource = Resource.Drawable.result_yellow_c;
+                        imageResource = Resource.Drawable.result_yellow_c;
                         break;
                     case CM:
-                        iamgeResource = Resource.Drawable.result_yellow_cminus;
+                        imageResource = Resource.Drawable.result_yellow_cminus;
                         break;
                     case DP:
-                        iamgeResource = Resource.Drawable.result_yellow_dplus;
+                        imageResource = Resource.Drawable.result_yellow_dplus;
                         break;
                     case D:
-                        iamgeResource = Resource.Drawable.result_yellow_d;
+                        imageResource = Resource.Drawable.result_yellow_d;
                         break;
                     case DM:
-                        iamgeResource = Resource.Drawable.result_yellow_dminus;
+                        imageResource = Resource.Drawable.result_yellow_dminus;
                         break;
                     case F:
-                        iamgeResource = Resource.Drawable.result_yellow_f;
+                        imageResource = Resource.Drawable.result_yellow_f;
                         break;
                     case NA:
-                        iamgeResource = Resource.Drawable.result_yellow_blank;
+                        imageResource = Resource.Drawable.result_yellow_blank;
                         break;
                     default:
-                        iamgeResource = Resource.Drawable.result_yellow_blank;
+                        imageResource = Resource.Drawable.result_yellow_blank;
                         break;
                 }
             }
@@ -109,7 +109,7 @@ namespace com.cyrafen.mobile
                 Business.Common.Log(TAG, "GetImageSchool", ex.Message.ToString(), ex.ToString());
             }
             // Stays 0 only if the switch throws; otherwise always a drawable id.
-            return iamgeResource;
+            return imageResource;
         }
 
         /// <summary>
@@ -118,55 +118,55 @@ namespace com.cyrafen.mobile
         /// </summary>
         public static int GetImageSchoolSum(string Grade)
         {
-            int iamgeResource = 0;
+            int imageResource = 0;
             try
             {
                 switch (Grade)
                 {
                     case AP:
-                        iamgeResource = Resource.Drawable.green_tick_blur_circle;
+                        imageResource = Resource.Drawable.green_tick_blur_circle;
                         break;
                     case A:
-                        iamgeResource = Resource.Drawable.green_tick_blur_circle;
+                        imageResource = Resource.Drawable.green_tick_blur_circle;
                         break;
                     case AM:
-                        iamgeResource = Resource.Drawable.green_tick_blur_circle;
+                        imageResource = Resource.Drawable.green_tick_blur_circle;
                         break;
                     case BP:
-                        iamgeResource = Resource.Drawable.green_tick_blur_circle;
+                        imageResource = Resource.Drawable.green_tick_blur_circle;
                         break;
                     case B:
-                        iamgeResource = Resource.Drawable.green_tick_blur_circle;
+                        imageResource = Resource.Drawable.green_tick_blur_circle;
                         break;
                     case BM:
-                        iamgeResource = Resource.Drawable.yellow_exlamation;
+                        imageResource = Resource.Drawable.yellow_exlamation;
                         break;
                     case CP:
-                        iamgeResource = Resource.Drawable.yellow_exlamation;
+                        imageResource = Resource.Drawable.yellow_exlamation;
                         break;
                     case C:
-                        iamgeResource = Resource.Drawable.yellow_exlamation;
+                        imageResource = Resource.Drawable.yellow_exlamation;
                         break;
                     case CM:
-                        iamgeResource = Resource.Drawable.red_x_blur_circle;
+                        imageResource = Resource.Drawable.red_x_blur_circle;
                         break;
                     case DP:
-                        iamgeResource = Resource.Drawable.red_x_blur_circle;
+                        imageResource = Resource.Drawable.red_x_blur_circle;
                         break;
                     case D:
-                        iamgeResource = Resource.Drawable.red_x_blur_circle;
+                        imageResource = Resource.Drawable.red_x_blur_circle;
                         break;
                     case DM:
-                        iamgeResource = Resource.Drawable.red_x_blur_circle;
+                        imageResource = Resource.Drawable.red_x_blur_circle;
                         break;
                     case F:
-                        iamgeResource = Resource.Drawable.red_x_blur_circle;
+                        imageResource = Resource.Drawable.red_x_blur_circle;
                         break;
                     case NA:
-                        iamgeResource = Resource.Drawable.result_yellow_blank;
+                        imageResource = Resource.Drawable.result_yellow_blank;
                         break;
                     default:
-                        iamgeResource = Resource.Drawable.result_yellow_blank;
+                        imageResource = Resource.Drawable.result_yellow_blank;
                         break;
                 }
             }
@@ -174,16 +174,16 @@ namespace com.cyrafen.mobile
             {
                 Business.Common.Log(TAG, "GetImageSchoolSum", ex.Message.ToString(), ex.ToString());
             }
-            return iamgeResource;
+            return imageResource;
         }
 
         public static int GetImageRisk(string Grade)
         {
 
-            int iamgeResource = 0;
+            int imageResource = 0;
             try
             {
-                iamgeResource = Resource.Drawable.result_yellow_blank;
+                imageResource = Resource.Drawable.result_yellow_blank;
                 // Null or empty input keeps the blank image assigned just above.
                 if (!string.IsNullOrEmpty(Grade))
                 {
@@ -192,17 +192,17 @@ namespace com.cyrafen.mobile
                     // decides anything. Lower order matters: "low" is tested before "high".
                     if (Grade.Contains(LOW) || Grade.Contains(VERYLOW))
                     {
-                        iamgeResource = Resource.Drawable.green_tick_blur_circle;
+                        imageResource = Resource.Drawable.green_tick_blur_circle;
 
                     }
                     else if (Grade.Contains(HIGH) || Grade.Contains(VERYHIGH))
                     {
-                        iamgeResource = Resource.Drawable.red_x_blur_circle;
+                        imageResource = Resource.Drawable.red_x_blur_circle;
 
                     }
                     else if (Grade.Contains(MODERATE))
                     {
-                        iamgeResource = Resource.Drawable.yellow_exlamation;
+                        imageResource = Resource.Drawable.yellow_exlamation;
                     }
                 }
             }
@@ -210,15 +210,15 @@ namespace com.cyrafen.mobile
             {
                 Business.Common.Log(TAG, "GetImageRisk", ex.Message.ToString(), ex.ToString());
             }
-            return iamgeResource;
+            return imageResource;
         }
 
         public static int GetImageAir(string Grade)
         {
-            int iamgeResource = 0;
+            int imageResource = 0;
             try
             {
-                iamgeResource = Resource.Drawable.result_yellow_blank;
+                imageResource = Resource.Drawable.result_yellow_blank;
                 if (!string.IsNullOrEmpty(Grade))
                 {
                     Grade = Grade.ToLower();
@@ -226,17 +226,17 @@ namespace com.cyrafen.mobile
                     // also names a worse level.
                     if (Grade.Contains(GOOD))
                     {
-                        iamgeResource = Resource.Drawable.green_tick_blur_circle;
+                        imageResource = Resource.Drawable.green_tick_blur_circle;
 
                     }
                     else if (Grade.Contains(MODERATE))
                     {
-                        iamgeResource = Resource.Drawable.yellow_exlamation;
+                        imageResource = Resource.Drawable.yellow_exlamation;
 
                     }
                     else if (Grade.Contains(UNHEALTHY) || Grade.Contains(VERYUNHEALTHY) || Grade.Contains(HAZARDOUS))
                     {
-                        iamgeResource = Resource.Drawable.red_x_blur_circle;
+                        imageResource = Resource.Drawable.red_x_blur_circle;
                     }
                 }
             }
@@ -244,7 +244,7 @@ namespace com.cyrafen.mobile
             {
                 Business.Common.Log(TAG, "GetImageAir", ex.Message.ToString(), ex.ToString());
             }
-            return iamgeResource;
+            return imageResource;
         }
 
         /// <summary>
@@ -252,16 +252,16 @@ namespace com.cyrafen.mobile
         /// </summary>
         public static int GetImageOffender(int Grade)
         {
-            int iamgeResource = 0;
+            int imageResource = 0;
             try
             {
                 switch (Grade)
                 {
                     case 0:
-                        iamgeResource = Resource.Drawable.green_tick_blur_circle;
+                        imageResource = Resource.Drawable.green_tick_blur_circle;
                         break;
                     default:
-                        iamgeResource = Resource.Drawable.red_x_blur_circle;
+                        imageResource = Resource.Drawable.red_x_blur_circle;
                         break;
                 }
             }
@@ -269,7 +269,7 @@ namespace com.cyrafen.mobile
             {
                 Business.Common.Log(TAG, "GetImageOffender", ex.Message.ToString(), ex.ToString());
             }
-            return iamgeResource;
+            return imageResource;
         }
         #endregion
     }

@@ -30,7 +30,7 @@ namespace com.cyrafen.mobile
 		private FlyOutContainer flyoutContainer;
 		private LinearLayout Flyout_Container;
 
-		LinearLayout ViewEnabel;
+		LinearLayout ViewEnable;
 		public bool IsFocussearchtext;
 		private TextView _addressText;
 		public Location _currentLocation;
@@ -131,9 +131,9 @@ namespace com.cyrafen.mobile
 			// Static handle used by the menu button handler and other screens to reach this
 			// activity.
 			CyrafenView._MainActivity = this;
-			// The search panel is the one shown at start; setViewenabel hides whatever panel this
+			// The search panel is the one shown at start; setViewEnable hides whatever panel this
 			// holds.
-			ViewEnabel = FindViewById<LinearLayout>(Resource.Id.bnt_linear_Search);
+			ViewEnable = FindViewById<LinearLayout>(Resource.Id.bnt_linear_Search);
 			flyoutContainer = this.FindViewById<FlyOutContainer>(Resource.Id.flyout);
 
 			txtSearch = FindViewById<EditText>(Resource.Id.txtSearch);
@@ -166,7 +166,7 @@ namespace com.cyrafen.mobile
 			bnt_search.Click += (object sender, EventArgs e) =>
 			{
 				LinearLayout Linear_Appsetting = FindViewById<LinearLayout>(Resource.Id.bnt_linear_Appsetting);
-				setViewenabel(Linear_Appsetting, true);
+				setViewEnable(Linear_Appsetting, true);
 			};
 
 
@@ -174,7 +174,7 @@ namespace com.cyrafen.mobile
 			bnt_about.Click += (object sender, EventArgs e) =>
 			{
 				LinearLayout Linear_Search = FindViewById<LinearLayout>(Resource.Id.bnt_linear_Search);
-				setViewenabel(Linear_Search, true);
+				setViewEnable(Linear_Search, true);
 
 			};
 
@@ -182,21 +182,21 @@ namespace com.cyrafen.mobile
 			bnt_retune.Click += (object sender, EventArgs e) =>
 			{
 				LinearLayout Linear_About = FindViewById<LinearLayout>(Resource.Id.bnt_linear_About);
-				setViewenabel(Linear_About, true);
+				setViewEnable(Linear_About, true);
 			};
 
 			LinearLayout bnt_recentsearch = FindViewById<LinearLayout>(Resource.Id.bnt_recentsearch);
 			bnt_recentsearch.Click += (object sender, EventArgs e) =>
 			{
 				LinearLayout Linear_Search = FindViewById<LinearLayout>(Resource.Id.bnt_linear_Search);
-				setViewenabel(Linear_Search, true);
+				setViewEnable(Linear_Search, true);
 			};
 
 			LinearLayout bnt_realtimesearch = FindViewById<LinearLayout>(Resource.Id.bnt_realtimesearch);
 			bnt_realtimesearch.Click += (object sender, EventArgs e) =>
 			{
 				LinearLayout Linear_RecentSearch = FindViewById<LinearLayout>(Resource.Id.bnt_linear_RecentSearch);
-				setViewenabel(Linear_RecentSearch, true);
+				setViewEnable(Linear_RecentSearch, true);
 			};
 
 		}
@@ -205,11 +205,11 @@ namespace com.cyrafen.mobile
 		/// Invisible keeps the hidden panel's layout space. Passing the panel already shown leaves
 		/// it visible. IsAnimate toggles the menu rather than closing it.
 		/// </summary>
-		private void setViewenabel(LinearLayout viewShow, bool IsAnimate)
+		private void setViewEnable(LinearLayout viewShow, bool IsAnimate)
 		{
-			ViewEnabel.Visibility = ViewStates.Invisible;
+			ViewEnable.Visibility = ViewStates.Invisible;
 			viewShow.Visibility = ViewStates.Visible;
-			ViewEnabel = viewShow;
+			ViewEnable = viewShow;
 			if (IsAnimate)
 			{
 				flyoutContainer.AnimatedOpened = !flyoutContainer.AnimatedOpened;
@@ -222,10 +222,10 @@ namespace com.cyrafen.mobile
 		[Java.Interop.Export("onClickmenubutton")]
 		public void onClickmenubutton(View v)
 		{
-			bool IsKeyBoadOpen = CyrafenView.dismissKeyboard(CyrafenView._MainActivity, CyrafenView._MainActivity.FindViewById<EditText>(Resource.Id.txtSearch));
+			bool IsKeyboardOpen = CyrafenView.dismissKeyboard(CyrafenView._MainActivity, CyrafenView._MainActivity.FindViewById<EditText>(Resource.Id.txtSearch));
 
 			// A tap that only closes the keyboard does not move the menu; the user must tap again.
-			if (IsKeyBoadOpen)
+			if (IsKeyboardOpen)
 			{
 				return;
 			}
@@ -245,7 +245,7 @@ namespace com.cyrafen.mobile
 			//
 
 			LinearLayout Linear_Search = FindViewById<LinearLayout>(Resource.Id.bnt_linear_Search);
-			setViewenabel(Linear_Search, false);
+			setViewEnable(Linear_Search, false);
 		}
 
 		/// <summary>
@@ -259,33 +259,33 @@ namespace com.cyrafen.mobile
 				case "bnt_linear_Search":
 					{
 						LinearLayout Linear_Search = FindViewById<LinearLayout>(Resource.Id.bnt_linear_Search);
-						setViewenabel(Linear_Search, false);
+						setViewEnable(Linear_Search, false);
 
 						break;
 					}
 				case "bnt_linear_Appsetting":
 					{
 						LinearLayout Linear_Appsetting = FindViewById<LinearLayout>(Resource.Id.bnt_linear_Appsetting);
-						setViewenabel(Linear_Appsetting, false);
+						setViewEnable(Linear_Appsetting, false);
 						break;
 					}
 				case "bnt_linear_About":
 					{
 						LinearLayout Linear_About = FindViewById<LinearLayout>(Resource.Id.bnt_linear_About);
-						setViewenabel(Linear_About, false);
+						setViewEnable(Linear_About, false);
 						break;
 					}
 
 				case "bnt_linear_RetuneSearch":
 					{
 						LinearLayout bnt_retune = FindViewById<LinearLayout>(Resource.Id.bnt_linear_Search);
-						setViewenabel(bnt_retune, false);
+						setViewEnable(bnt_retune, false);
 						break;
 					}
 				case "bnt_linear_RecentSearch":
 					{
 						LinearLayout Linear_RecentSearch = FindViewById<LinearLayout>(Resource.Id.bnt_linear_RecentSearch);
-						setViewenabel(Linear_RecentSearch, false);
+						setViewEnable(Linear_RecentSearch, false);
 						break;
 					}
 			}

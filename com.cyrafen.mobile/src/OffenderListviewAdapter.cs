@@ -97,7 +97,7 @@ namespace com.cyrafen.mobile
 
                 view.FindViewById<RelativeLayout>(Resource.Id.imageRightLeftA).Visibility = ViewStates.Visible;
 
-                var rowRessult = view.FindViewById<RelativeLayout>(Resource.Id.itemrow);
+                var rowResult = view.FindViewById<RelativeLayout>(Resource.Id.itemrow);
 
                 // The "see more" row sits at index items.Count; with 3 offenders it is position 3
                 // and Count returns 4.
@@ -114,23 +114,23 @@ namespace com.cyrafen.mobile
 
                     // Shrinks the row to the text's height; the normal branch restores the layout's
                     // wrap_content height for a recycled row.
-                    rowRessult.LayoutParameters.Height = seeMore.LayoutParameters.Height;
+                    rowResult.LayoutParameters.Height = seeMore.LayoutParameters.Height;
                 }
                 else
                 {
                     Business.Offender item = items[position];
-                    rowRessult.LayoutParameters.Height = ViewGroup.LayoutParams.WrapContent;
+                    rowResult.LayoutParameters.Height = ViewGroup.LayoutParams.WrapContent;
                     var profileImage = view.FindViewById<ImageView>(Resource.Id.profileimage);
                     var textTop = view.FindViewById<TextView>(Resource.Id.textTop);
                     var leftOfTheText = view.FindViewById<TextView>(Resource.Id.leftOfTheText);
                     // Alternate row shading: even positions light grey, odd positions white.
                     if (position % 2 == 0)
                     {
-                        rowRessult.SetBackgroundColor(Color.Rgb(244, 244, 244));
+                        rowResult.SetBackgroundColor(Color.Rgb(244, 244, 244));
                     }
                     else
                     {
-                        rowRessult.SetBackgroundColor(Color.White);
+                        rowResult.SetBackgroundColor(Color.White);
                     }
                    
                     // Falls back to the avatar drawable while the photo loads or when it cannot be

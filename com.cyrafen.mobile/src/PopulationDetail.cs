@@ -37,17 +37,17 @@ namespace com.cyrafen.mobile
             // Create your application here
             SetContentView (Resource.Layout.PopulationDetail);
 			
-			string adressbar="";
+			string addressbar="";
 			if (CyrafenView.isProperty) {
-				adressbar = CyrafenView.AddressProperty;
+				addressbar = CyrafenView.AddressProperty;
 			} else {
-				adressbar = CyrafenView.texttitle;
+				addressbar = CyrafenView.texttitle;
 			}
 			
 			
 			Navigation_Bar.CreateNavigation (
 				this, 
-				adressbar,
+				addressbar,
 				this.FindViewById<TextView> (Resource.Id.AddressText),
 				this.FindViewById<LinearLayout> (Resource.Id.LinearRight),
 				this.FindViewById<LinearLayout> (Resource.Id.LinearLeft),

@@ -98,7 +98,7 @@ namespace com.cyrafen.mobile
 
                 view.FindViewById<RelativeLayout>(Resource.Id.imageRightLeftA).Visibility = ViewStates.Visible;
 
-                var rowRessult = view.FindViewById<RelativeLayout>(Resource.Id.itemrow);
+                var rowResult = view.FindViewById<RelativeLayout>(Resource.Id.itemrow);
 
                 if (showSeeMore && position == items.Count)
                 {
@@ -113,12 +113,12 @@ namespace com.cyrafen.mobile
 
                     // Row height is set to the text height; normal rows that later reuse this view
                     // restore the layout's wrap_content height.
-                    rowRessult.LayoutParameters.Height = seeMore.LayoutParameters.Height;
+                    rowResult.LayoutParameters.Height = seeMore.LayoutParameters.Height;
                 }
                 else
                 {
                     Business.School item = items[position];
-                    rowRessult.LayoutParameters.Height = ViewGroup.LayoutParams.WrapContent;
+                    rowResult.LayoutParameters.Height = ViewGroup.LayoutParams.WrapContent;
 
                     var profileImage = view.FindViewById<ImageView>(Resource.Id.profileimage);
                     var textTop = view.FindViewById<TextView>(Resource.Id.textTop);
@@ -126,11 +126,11 @@ namespace com.cyrafen.mobile
 
                     if (position % 2 == 0)
                     {
-                        rowRessult.SetBackgroundColor(Color.Rgb(244, 244, 244));
+                        rowResult.SetBackgroundColor(Color.Rgb(244, 244, 244));
                     }
                     else
                     {
-                        rowRessult.SetBackgroundColor(Color.White);
+                        rowResult.SetBackgroundColor(Color.White);
                     }
 
                     /* Image Size matches with Detail */

@@ -34,8 +34,8 @@ namespace com.cyrafen.mobile
 	    {
 	        EditText txtSearch = SearchView.FindViewById<EditText>(Resource.Id.txtSearch);
 			// Puts back text remembered from an earlier screen.
-			if (!string.IsNullOrEmpty(CyrafenView.SearRememober))
-				txtSearch.Text = CyrafenView.SearRememober;
+			if (!string.IsNullOrEmpty(CyrafenView.SearchRemember))
+				txtSearch.Text = CyrafenView.SearchRemember;
 			// pressed enter search on the keyborad
 			txtSearch.KeyPress += (object sender, View.KeyEventArgs e) =>
 			{
@@ -74,7 +74,7 @@ namespace com.cyrafen.mobile
 	        string SummarySearch = txtSearch.Text.ToString();
 	        // Clear the refresh and property flags before a new text search so the summary screen
 	        // starts fresh.
-	        CyrafenView.OnRefeshMap = false;
+	        CyrafenView.OnRefreshMap = false;
 			CyrafenView.isProperty = false;
 	        SubmitSearch(SummarySearch);
 	    }
@@ -104,7 +104,7 @@ namespace com.cyrafen.mobile
 				CyrafenView._Latitude = 0;
 				CyrafenView._Longitude = 0;
 				CyrafenView.texttitle = string.Empty;
-				CyrafenView.SearRememober = string.Empty;
+				CyrafenView.SearchRemember = string.Empty;
 				CyrafenView.isAddressSearch = false;
 				SearchText = Search;
 
@@ -147,10 +147,10 @@ namespace com.cyrafen.mobile
 			if (this.SearchView._currentLocation != null)
 			{
 				CyrafenView.isProperty = false;
-				CyrafenView.OnRefeshMap = false;
+				CyrafenView.OnRefreshMap = false;
 				CyrafenView._Latitude = SearchView._currentLocation.Latitude;
 				CyrafenView._Longitude = SearchView._currentLocation.Longitude;
-				CyrafenView.SearRememober = string.Empty;
+				CyrafenView.SearchRemember = string.Empty;
 				CyrafenView.searchtext = string.Empty;
 				CyrafenView.texttitle = string.Empty;
 				// Text fields are cleared and isAddressSearch is true, so the summary screen

@@ -39,17 +39,17 @@ namespace com.cyrafen.mobile
 			// The 20 is taken off the display width before splitting it into columns; the Recent
 			// column gets a third, and the other three share a third of what remains. For a 720 px
 			// display: 700 / 3 = 233 for Recent, then 467 / 3 = 155 each.
-			int with = WindowManager.DefaultDisplay.Width - 20;
+			int width = WindowManager.DefaultDisplay.Width - 20;
 
 
-			FindViewById<LinearLayout> (Resource.Id.linear_Recent).LayoutParameters.Width = with / 3;
+			FindViewById<LinearLayout> (Resource.Id.linear_Recent).LayoutParameters.Width = width / 3;
 			
-			with = with - with / 3;
-			FindViewById<LinearLayout> (Resource.Id.linear_Largest).LayoutParameters.Width = with / 3;
+			width = width - width / 3;
+			FindViewById<LinearLayout> (Resource.Id.linear_Largest).LayoutParameters.Width = width / 3;
 
-			FindViewById<LinearLayout> (Resource.Id.linear_LargestMag).LayoutParameters.Width = with / 3;
+			FindViewById<LinearLayout> (Resource.Id.linear_LargestMag).LayoutParameters.Width = width / 3;
 
-			FindViewById<LinearLayout> (Resource.Id.linear_LargestClosest).LayoutParameters.Width = with / 3;
+			FindViewById<LinearLayout> (Resource.Id.linear_LargestClosest).LayoutParameters.Width = width / 3;
 
 			CyrafenView.loadingAnimation (this);
 

@@ -35,18 +35,18 @@ namespace com.cyrafen.mobile
 		{
 			base.OnCreate (bundle);
 			SetContentView (Resource.Layout.UnemploymentChart);
-			string adressbar="";
+			string addressbar="";
 			// The header shows the full property address in property mode and the search title
 			// otherwise. The background fetch below follows the same branch.
 			if (CyrafenView.isProperty) {
-				adressbar = CyrafenView.AddressProperty;
+				addressbar = CyrafenView.AddressProperty;
 			} else {
-				adressbar = CyrafenView.texttitle;
+				addressbar = CyrafenView.texttitle;
 			}
 			
 			Navigation_Bar.CreateNavigation (
 				this, 
-				adressbar,
+				addressbar,
 				this.FindViewById<TextView> (Resource.Id.AddressText),
 				this.FindViewById<LinearLayout> (Resource.Id.LinearRight),
 				this.FindViewById<LinearLayout> (Resource.Id.LinearLeft),
