@@ -36,11 +36,11 @@ namespace com.cyrafen.mobile
 			SetContentView (Resource.Layout.CrimeDetail);
 			// Unlike the other detail screens, the header always uses the search title, even in
 			// property mode.
-			string adressbar=CyrafenView.texttitle;
+			string addressbar=CyrafenView.texttitle;
 			
 			Navigation_Bar.CreateNavigation (
 				this, 
-				adressbar,
+				addressbar,
 				this.FindViewById<TextView> (Resource.Id.AddressText),
 				this.FindViewById<LinearLayout> (Resource.Id.LinearRight),
 				this.FindViewById<LinearLayout> (Resource.Id.LinearLeft),
@@ -89,7 +89,7 @@ namespace com.cyrafen.mobile
 		private void loadWebview(){
 			try{
 		string html = @"
-[ScriptmorrisChart]
+[ScriptBarChart]
 <div id=""titlehtml"">
     Crime Index by Offense Type
 </div>
@@ -166,9 +166,9 @@ namespace com.cyrafen.mobile
             </div>
                         <div class=""chartitem"">
                 <div class=""Name"">Vehicle</div>
-                <div class=""percenttext"">[ViolentIndex]%</div>
+                <div class=""percenttext"">[MotorIndex]%</div>
                 <div class=""percent"">
-                    <div class=""bar color9"" style=""width:[ViolentIndex1]%"">School Average 74</div>
+                    <div class=""bar color9"" style=""width:[MotorIndex1]%"">School Average 74</div>
 
                 </div>
             </div>
@@ -178,7 +178,7 @@ namespace com.cyrafen.mobile
 				
 
 						
-						html = html.Replace("[ScriptmorrisChart]", Constants.ScriptBarChart());
+						html = html.Replace("[ScriptBarChart]", Constants.ScriptBarChart());
 						// Each placeholder ends with "]", so "[ViolentCrime]" never matches inside
 						// "[ViolentCrime1]". The text and width replacements can therefore run in
 						// any order.
@@ -190,9 +190,7 @@ namespace com.cyrafen.mobile
 						html = html.Replace("[PropertyIndex]",oCrimeInfo.PropertyIndex.ToString());
 						html = html.Replace("[BurglaryIndex]",oCrimeInfo.BurglaryIndex.ToString());
 						html = html.Replace("[LarcenyIndex]",oCrimeInfo.LarcenyIndex.ToString());
-						// The Vehicle row's placeholder is named "[ViolentIndex]" but is filled
-						// from MotorIndex.
-						html = html.Replace("[ViolentIndex]",oCrimeInfo.MotorIndex.ToString());
+						html = html.Replace("[MotorIndex]",oCrimeInfo.MotorIndex.ToString());
 						
 						// Bar width is the index divided by 3, so the track spans 0–300. An index
 						// of 150 gives 50%, and 300 fills the bar, matching the 300% header.
@@ -205,7 +203,7 @@ namespace com.cyrafen.mobile
 						html = html.Replace("[PropertyIndex1]",(oCrimeInfo.PropertyIndex/3f).ToString());
 						html = html.Replace("[BurglaryIndex1]",(oCrimeInfo.BurglaryIndex/3f).ToString());
 						html = html.Replace("[LarcenyIndex1]",(oCrimeInfo.LarcenyIndex/3f).ToString());
-						html = html.Replace("[ViolentIndex1]",(oCrimeInfo.MotorIndex/3f).ToString());
+						html = html.Replace("[MotorIndex1]",(oCrimeInfo.MotorIndex/3f).ToString());
 						
 			
 						var imgviolent = FindViewById<ImageView>(Resource.Id.imgviolent);

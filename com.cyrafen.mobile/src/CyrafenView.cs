@@ -51,11 +51,11 @@ namespace com.cyrafen.mobile
 				return _mainactivity;
 			}
 		}
-		public static bool OnRefeshMap = false; 
+		public static bool OnRefreshMap = false; 
 
 		public static string texttitle{get;set;}
 		public static string  searchtext{get;set;}
-		public static string  SearRememober{get;set;}
+		public static string  SearchRemember{get;set;}
 		public static string  citytext{get;set;}
 		public static double _Latitude{get;set;}
 		public static double _Longitude{get;set;}
@@ -69,18 +69,18 @@ namespace com.cyrafen.mobile
 		public static string CityStateProperty{get;set;}
 		public static string AddressProperty{get;set;}
 		public static bool isAddressSearch{get;set;}
-		public static PopupWindow  OpenLoading(Activity  View,View Parent)
+		public static PopupWindow  OpenLoading(Activity  activity,View Parent)
 		{
-			LayoutInflater layoutInflater = (LayoutInflater) View.GetSystemService(Context.LayoutInflaterService);
-			var width =  View.WindowManager.DefaultDisplay.Width;
-			var height = View.WindowManager.DefaultDisplay.Height;
+			LayoutInflater layoutInflater = (LayoutInflater) activity.GetSystemService(Context.LayoutInflaterService);
+			var width =  activity.WindowManager.DefaultDisplay.Width;
+			var height = activity.WindowManager.DefaultDisplay.Height;
 			var popupView = layoutInflater.Inflate(Resource.Layout.loading_layout, null, false);
 			// The popup covers the whole display and is focusable, so it takes all input until
 			// CloseLoading dismisses it.
 			PopupWindow  pw = new PopupWindow(popupView,width,height,true);
 			pw.ShowAtLocation(Parent,GravityFlags.Center,0,0);
-			var hyperspaceAnimation = AnimationUtils.LoadAnimation(View, Resource.Drawable.cycle); 
-			var AnimationSmall = AnimationUtils.LoadAnimation(View, Resource.Drawable.cyclerotate);
+			var hyperspaceAnimation = AnimationUtils.LoadAnimation(activity, Resource.Drawable.cycle); 
+			var AnimationSmall = AnimationUtils.LoadAnimation(activity, Resource.Drawable.cyclerotate);
 
 			new TaskFactory(TaskScheduler.FromCurrentSynchronizationContext()).StartNew(()=>{
 						
@@ -101,14 +101,14 @@ namespace com.cyrafen.mobile
 		/// Starts the spinner images that are part of the activity's own layout, not a popup;
 		/// callers hide the spinner by making Linerlayout7 gone.
 		/// </summary>
-		public static void  loadingAnimation(Activity  View)
+		public static void  loadingAnimation(Activity  activity)
 		{			
-			var Animation = AnimationUtils.LoadAnimation (View, Resource.Drawable.cycle); 
-			var AnimationSmall = AnimationUtils.LoadAnimation (View, Resource.Drawable.cyclerotate);
+			var Animation = AnimationUtils.LoadAnimation (activity, Resource.Drawable.cycle); 
+			var AnimationSmall = AnimationUtils.LoadAnimation (activity, Resource.Drawable.cyclerotate);
 			new TaskFactory(TaskScheduler.FromCurrentSynchronizationContext()).StartNew(()=>{
 					
-					View.FindViewById<ImageView>(Resource.Id.FirstLoading).StartAnimation (Animation);
-					View.FindViewById<ImageView>(Resource.Id.SecondLoading).StartAnimation (AnimationSmall);                
+					activity.FindViewById<ImageView>(Resource.Id.FirstLoading).StartAnimation (Animation);
+					activity.FindViewById<ImageView>(Resource.Id.SecondLoading).StartAnimation (AnimationSmall);                
 				
 				
 			}).ContinueWith(t=>{

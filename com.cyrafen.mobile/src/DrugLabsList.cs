@@ -157,8 +157,8 @@ namespace com.cyrafen.mobile
 				// replaced; the adapter is rebuilt from the same list, so positions stay aligned.
 				var drugLab = data [e.Position];
 				CyrafenView.SelectedDrugLab = drugLab;
-				Intent databaseDetailActivity = new Intent(this, typeof(DrugLabsDetailActivity));
-				this.StartActivity(databaseDetailActivity);
+				Intent drugLabsDetailActivity = new Intent(this, typeof(DrugLabsDetailActivity));
+				this.StartActivity(drugLabsDetailActivity);
 			};
 			FindViewById (Resource.Id.linear_Map).Click += delegate(object sender, EventArgs args) {
 				GotoSummaryMap ();

@@ -52,8 +52,8 @@ namespace com.cyrafen.mobile
         /// </summary>
         public static void UpdateRecentSearchView(MainActivity SearchView, bool addEvent = false)
         {
-            var ResRemotemanager = RecentSearchesmanager.GetList();
-            if (ResRemotemanager.Count == 0)
+            var recentSearches = RecentSearchesmanager.GetList();
+            if (recentSearches.Count == 0)
             {
                 // The empty-list label is shown only when there are no recent searches.
                 SearchView.FindViewById<TextView>(Resource.Id.RecentSearchesmanager).Visibility = ViewStates.Visible;
@@ -63,7 +63,7 @@ namespace com.cyrafen.mobile
             {
                 SearchView.FindViewById<TextView>(Resource.Id.RecentSearchesmanager).Visibility = ViewStates.Gone;
             }
-            var newRecent = new RecentSearchAdapter(SearchView, ResRemotemanager);
+            var newRecent = new RecentSearchAdapter(SearchView, recentSearches);
             ListView listview = SearchView.FindViewById<ListView>(Resource.Id.listview_recentsearch);
             listview.Adapter = newRecent;
 
@@ -75,14 +75,14 @@ namespace com.cyrafen.mobile
                         return;
                     // The list is read again on click, and e.Id is used as its index, so adapter
                     // item ids must equal positions.
-                    List<string> _ResRemotemanager = RecentSearchesmanager.GetList();
-                    string str_search = _ResRemotemanager[(int)e.Id];
+                    List<string> _recentSearches = RecentSearchesmanager.GetList();
+                    string str_search = _recentSearches[(int)e.Id];
 
                     CyrafenView._Latitude = 0;
                     CyrafenView._Longitude = 0;
 
                     CyrafenView.texttitle = string.Empty;
-                    CyrafenView.SearRememober = string.Empty;
+                    CyrafenView.SearchRemember = string.Empty;
                     CyrafenView.isAddressSearch = false;
                     CyrafenView.searchtext = str_search;
                         var summaryact = new Intent(SearchView, typeof(SummaryLisview));

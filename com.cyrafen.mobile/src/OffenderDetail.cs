@@ -80,8 +80,8 @@ namespace com.cyrafen.mobile
             {
                 var imgAvatar = FindViewById<ImageView>(Resource.Id.avatar);
                 imgAvatar.SetUrlDrawable(data.PhotoUrl, Resource.Drawable.offenderAvatar);
-                var tvHtsUnknown = FindViewById<TextView>(Resource.Id.lblNumberOfOffense);
-                var tvLineUnknown = FindViewById<TextView>(Resource.Id.offenderaddress);
+                var tvLabel = FindViewById<TextView>(Resource.Id.lblNumberOfOffense);
+                var tvValue = FindViewById<TextView>(Resource.Id.offenderaddress);
                 FindViewById<TextView>(Resource.Id.offenderaddress).Text = data.Address;
                 // Distance comes from the intent, not the fetched data; 1.5 shows "1.50 Miles
                 // Away".
@@ -101,14 +101,14 @@ namespace com.cyrafen.mobile
                     TextView tv = new TextView(this);
                     tv.Text = "Offense / Statute:";
                     tv.SetTextColor(Android.Content.Res.ColorStateList.ValueOf(Color.Rgb(49, 49, 49)));
-                    tv.LayoutParameters = tvHtsUnknown.LayoutParameters;
+                    tv.LayoutParameters = tvLabel.LayoutParameters;
                     ll.AddView(tv);
 
                     TextView tvStatute = new TextView(this);
                     // Statute text arrives HTML-encoded and is decoded for display.
                     tvStatute.Text = WebUtility.HtmlDecode(data.Offenses[i].Statute);
                     tvStatute.SetTextColor(Android.Content.Res.ColorStateList.ValueOf(Color.Rgb(49, 49, 49)));
-                    tvStatute.LayoutParameters = tvLineUnknown.LayoutParameters;
+                    tvStatute.LayoutParameters = tvValue.LayoutParameters;
                     tvStatute.SetPadding(20, 0, 0, 0);
                     ll.AddView(tvStatute);
 
@@ -120,15 +120,15 @@ namespace com.cyrafen.mobile
                     TextView tv1 = new TextView(this);
                     tv1.Text = "Date Convicted:";
                     tv1.SetTextColor(Android.Content.Res.ColorStateList.ValueOf(Color.Rgb(49, 49, 49)));
-                    tv1.LayoutParameters = tvHtsUnknown.LayoutParameters;
+                    tv1.LayoutParameters = tvLabel.LayoutParameters;
                     ll1.AddView(tv1);
 
-                    TextView tvStatute1 = new TextView(this);
-                    tvStatute1.Text = data.Offenses[i].Convicted.ToShortDateString();
-                    tvStatute1.SetTextColor(Android.Content.Res.ColorStateList.ValueOf(Color.Rgb(49, 49, 49)));
-                    tvStatute1.LayoutParameters = tvLineUnknown.LayoutParameters;
-                    tvStatute1.SetPadding(20, 0, 0, 0);
-                    ll1.AddView(tvStatute1);
+                    TextView tvConvicted = new TextView(this);
+                    tvConvicted.Text = data.Offenses[i].Convicted.ToShortDateString();
+                    tvConvicted.SetTextColor(Android.Content.Res.ColorStateList.ValueOf(Color.Rgb(49, 49, 49)));
+                    tvConvicted.LayoutParameters = tvValue.LayoutParameters;
+                    tvConvicted.SetPadding(20, 0, 0, 0);
+                    ll1.AddView(tvConvicted);
 
                     FindViewById<LinearLayout>(Resource.Id.layoutOfence).AddView(ll1);
                 }
@@ -147,18 +147,18 @@ namespace com.cyrafen.mobile
                     mo.InvokeIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.new_offendermarker));
                     map.AddMarker(mo);
 
-                    MarkerOptions bx = new MarkerOptions();
-                    bx.SetPosition(new LatLng(CyrafenView._Latitude, CyrafenView._Longitude));
-                    bx.InvokeIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.new_map_flag_1));
-                    map.AddMarker(bx);
+                    MarkerOptions moSearch = new MarkerOptions();
+                    moSearch.SetPosition(new LatLng(CyrafenView._Latitude, CyrafenView._Longitude));
+                    moSearch.InvokeIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.new_map_flag_1));
+                    map.AddMarker(moSearch);
 
                     // South-west and north-east corners built from both points so the bounds hold
                     // whatever their relative positions.
-                    var latBounds = new LatLng(Math.Min(data.Latitude, CyrafenView._Latitude), Math.Min(data.Longitude, CyrafenView._Longitude));
-                    var lngBounds = new LatLng(Math.Max(data.Latitude, CyrafenView._Latitude), Math.Max(data.Longitude, CyrafenView._Longitude));
+                    var southWest = new LatLng(Math.Min(data.Latitude, CyrafenView._Latitude), Math.Min(data.Longitude, CyrafenView._Longitude));
+                    var northEast = new LatLng(Math.Max(data.Latitude, CyrafenView._Latitude), Math.Max(data.Longitude, CyrafenView._Longitude));
                     // Uses the measured size because layout may not have run; 150 px padding keeps
                     // both markers off the edge.
-                    map.MoveCamera(CameraUpdateFactory.NewLatLngBounds(new LatLngBounds(latBounds, lngBounds), mapFragment.View.MeasuredWidth, mapFragment.View.MeasuredHeight, 150));
+                    map.MoveCamera(CameraUpdateFactory.NewLatLngBounds(new LatLngBounds(southWest, northEast), mapFragment.View.MeasuredWidth, mapFragment.View.MeasuredHeight, 150));
                 }
 
 

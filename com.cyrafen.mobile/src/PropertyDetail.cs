@@ -206,24 +206,24 @@ namespace com.cyrafen.mobile
         /// </summary>
         private void loadPropertyInfo(Summary summary)
         {
-            string UrlAddressImg = Constants.GetURlImage(summary.PropertyDetail.FullAddress, summary.PropertyDetail.City, summary.PropertyDetail.State, Constants.RADIUS);
+            string UrlAddressImg = Constants.GetUrlImage(summary.PropertyDetail.FullAddress, summary.PropertyDetail.City, summary.PropertyDetail.State, Constants.RADIUS);
 
             string str = @"
 						[NearbyView]
 						<script type=""text/javascript"">
-							var urlimage=""[fulllUrl]"";
+							var urlimage=""[fullUrl]"";
 					        $(document).ready(function() {
-						        var myPano = createStreetMap('[adderss]');
+						        var myPano = createStreetMap('[address]');
 						    });
 						</script>						
 						<img id=""imageview"" style=""width:100%;height:100%;-webkit-user-select: none;"" src=""abc.gif"">
 						";
             // Both inserted values go through EscapeJsString because they land inside JavaScript
             // string literals in the template.
-            str = str.Replace("[fulllUrl]", EscapeJsString(UrlAddressImg));
+            str = str.Replace("[fullUrl]", EscapeJsString(UrlAddressImg));
             // This replacement's value is inserted unescaped as raw markup ahead of the script.
             str = str.Replace("[NearbyView]", Constants.NearbyView());
-            str = str.Replace("[adderss]", EscapeJsString(summary.PropertyDetail.FullAddress + " " + summary.PropertyDetail.City + ", " + summary.PropertyDetail.State));
+            str = str.Replace("[address]", EscapeJsString(summary.PropertyDetail.FullAddress + " " + summary.PropertyDetail.City + ", " + summary.PropertyDetail.State));
 
             WebView mWebView = FindViewById<WebView>(Resource.Id.ImageId);
             mWebView.Settings.JavaScriptEnabled = true;
@@ -293,12 +293,12 @@ namespace com.cyrafen.mobile
                             // The tapped row's Id is used as an index into the same
                             // GetProperties() array that CreateItemList walked, so row order and
                             // property order must stay identical for the right screen to open.
-                            PropertyInfo prop1 = type.GetProperties()[e.Id];
-                            switch (prop1.Name)
+                            PropertyInfo prop = type.GetProperties()[e.Id];
+                            switch (prop.Name)
                             {
                                 case OFFENDER:
-                                    Intent OffedersList = new Intent(this, typeof(OffendersList));
-                                    StartActivity(OffedersList);
+                                    Intent OffenderList = new Intent(this, typeof(OffendersList));
+                                    StartActivity(OffenderList);
                                     break;
                                 case SCHOOL:
                                     Intent SchoolList = new Intent(this, typeof(SchoolsList));
@@ -497,7 +497,7 @@ namespace com.cyrafen.mobile
         /// This has the same effect as the OK handler on the no-results dialog: it closes this
         /// screen.
         /// </summary>
-        void ds(object senderAlert, DialogClickEventArgs args)
+        void CloseOnOk(object senderAlert, DialogClickEventArgs args)
         {
             Finish();
             OnBackPressed();

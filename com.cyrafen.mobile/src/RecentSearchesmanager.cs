@@ -26,11 +26,11 @@ namespace com.cyrafen.mobile
             try
             {
                 List<string> mylist = Settings.GetRecentSearchList();
-                string oneArray = mylist.ElementAt(indexSelect);
+                string oneItem = mylist.ElementAt(indexSelect);
                 mylist.RemoveAt(indexSelect);
-                mylist.Insert(0, oneArray);
+                mylist.Insert(0, oneItem);
                 Settings.SetRecentSearchList(mylist);
-                return oneArray;
+                return oneItem;
             }
             catch (Exception ex)
             {
@@ -43,11 +43,11 @@ namespace com.cyrafen.mobile
             try
             {
                 List<string> mylist = Settings.GetRecentSearchList();
-                int resultcheking = checkingIslist(mylist, textSearch);
+                int resultchecking = checkingInList(mylist, textSearch);
 
                 // New search goes to the front; the list is then trimmed so a sixth entry drops
                 // the oldest.
-                if (resultcheking == -1)
+                if (resultchecking == -1)
                 {
                     mylist.Insert(0, textSearch);
 
@@ -62,7 +62,7 @@ namespace com.cyrafen.mobile
                 {
                     // A case-insensitive duplicate is moved to the front instead of added, keeping
                     // its stored spelling.
-                    changeArrayonClick(resultcheking);
+                    changeArrayonClick(resultchecking);
                 }
             }
             catch (Exception ex)
@@ -78,7 +78,7 @@ namespace com.cyrafen.mobile
         /// Returns the first index equal to title ignoring case, or -1 when absent or on error such
         /// as a null entry.
         /// </summary>
-        static int checkingIslist(List<string> mylist, String title)
+        static int checkingInList(List<string> mylist, String title)
         {
             try
             {
@@ -92,7 +92,7 @@ namespace com.cyrafen.mobile
             }
             catch (Exception ex)
             {
-                Business.Common.Log(Tag, "checkingIslist", ex.Message.ToString(), ex.ToString());
+                Business.Common.Log(Tag, "checkingInList", ex.Message.ToString(), ex.ToString());
             }
             return -1;
         }

@@ -96,10 +96,10 @@ namespace com.cyrafen.mobile
                 mo.InvokeIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.new_schoolmarker));
                 map.AddMarker(mo);
 
-                MarkerOptions bx = new MarkerOptions();
-                bx.SetPosition(new LatLng(CyrafenView._Latitude, CyrafenView._Longitude));
-                bx.InvokeIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.new_map_flag_1));
-                map.AddMarker(bx);
+                MarkerOptions moSearch = new MarkerOptions();
+                moSearch.SetPosition(new LatLng(CyrafenView._Latitude, CyrafenView._Longitude));
+                moSearch.InvokeIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.new_map_flag_1));
+                map.AddMarker(moSearch);
 
                 // Camera fitting waits for layout so the map view has a real measured size.
                 mapFragment.View.ViewTreeObserver.AddOnGlobalLayoutListener(this);
@@ -114,10 +114,10 @@ namespace com.cyrafen.mobile
         {
             MapFragment mapFragment = (MapFragment)FragmentManager.FindFragmentById(Resource.Id.map);
             GoogleMap map = mapFragment.Map;
-            var latBounds = new LatLng(Math.Min(data.Latitude, CyrafenView._Latitude), Math.Min(data.Longitude, CyrafenView._Longitude));
-            var lngBounds = new LatLng(Math.Max(data.Latitude, CyrafenView._Latitude), Math.Max(data.Longitude, CyrafenView._Longitude));
+            var southWest = new LatLng(Math.Min(data.Latitude, CyrafenView._Latitude), Math.Min(data.Longitude, CyrafenView._Longitude));
+            var northEast = new LatLng(Math.Max(data.Latitude, CyrafenView._Latitude), Math.Max(data.Longitude, CyrafenView._Longitude));
             // 150 px padding keeps both markers visible inside the bounds.
-            map.MoveCamera(CameraUpdateFactory.NewLatLngBounds(new LatLngBounds(latBounds, lngBounds), mapFragment.View.MeasuredWidth, mapFragment.View.MeasuredHeight, 150));
+            map.MoveCamera(CameraUpdateFactory.NewLatLngBounds(new LatLngBounds(southWest, northEast), mapFragment.View.MeasuredWidth, mapFragment.View.MeasuredHeight, 150));
         }
     }
 }

@@ -158,7 +158,7 @@ namespace com.cyrafen.mobile
                         {
                             CyrafenView._Latitude = geo.Latitude;
                             CyrafenView._Longitude = geo.Longitude;
-                            CyrafenView.SearRememober = SearchText;
+                            CyrafenView.SearchRemember = SearchText;
 
                             CyrafenView.texttitle = SearchText;
                             CyrafenView.searchtext = SearchText;
@@ -383,13 +383,13 @@ namespace com.cyrafen.mobile
                             // Each street view tile is half the display width and 200 px tall. The
                             // same size is passed to the image URL and applied to the WebView.
                             int widthpanel = display.Width / 2;
-                            string fulllUrl = Constants.GetURlImage(tmpProp.FullAddress, tmpProp.City, tmpProp.State, widthpanel, 200);
+                            string fullUrl = Constants.GetUrlImage(tmpProp.FullAddress, tmpProp.City, tmpProp.State, widthpanel, 200);
                             string shtml = @"
 							[NearbyView]
 							<script type=""text/javascript"">
-								var urlimage=""[fulllUrl]"";
+								var urlimage=""[fullUrl]"";
 						        $(document).ready(function() {
-							        var myPano = createStreetMap('[adderss]');
+							        var myPano = createStreetMap('[address]');
 							    });
 							</script>						
 							<img id=""imageview"" style=""width:[width] ;height:[height];-webkit-user-select: none;"" src=""html/loading1.gif"" >
@@ -397,12 +397,12 @@ namespace com.cyrafen.mobile
 							";
                             // Both values are escaped before substitution because they end up
                             // inside JavaScript string literals in the template.
-                            shtml = shtml.Replace("[fulllUrl]", EncodeJsString(fulllUrl));
+                            shtml = shtml.Replace("[fullUrl]", EncodeJsString(fullUrl));
                             shtml = shtml.Replace("[width]", "100%");
                             shtml = shtml.Replace("[height]", "100%");
                             shtml = shtml.Replace("[NearbyView]", Constants.NearbyView());
                             string streetAddress = tmpProp.FullAddress + " " + tmpProp.City + ", " + tmpProp.State;
-                            shtml = shtml.Replace("[adderss]", EncodeJsString(streetAddress));
+                            shtml = shtml.Replace("[address]", EncodeJsString(streetAddress));
 
                             WebView webview_image = v.FindViewById<WebView>(Resource.Id.webview_image);
                             webview_image.LayoutParameters.Width = widthpanel;
@@ -460,19 +460,19 @@ namespace com.cyrafen.mobile
                 int scrollX = v.ScrollX;
                 // Each home in the strip is taken to be an equal share of the content width. For
                 // example, with content 2000 px wide and 5 homes, each slot is 400 px.
-                int temp = svHome.GetChildAt (0).Width/summary.Propertys.Count;
+                int slotWidth = svHome.GetChildAt (0).Width/summary.Propertys.Count;
                 // The snap threshold is 40% of a slot; with 400 px slots it is 160 px. A release
                 // at scrollX 950 gives slot 2 with 150 px past it, which is under 160, so the
                 // strip snaps back to 800. At scrollX 970 the overshoot is 170, so it advances to
                 // 1200.
-                int active = (temp*4)/10;
-                int children = scrollX / temp;
-                int diff = scrollX % temp;
-                if(diff >= active)
+                int snapDistance = (slotWidth*4)/10;
+                int slot = scrollX / slotWidth;
+                int diff = scrollX % slotWidth;
+                if(diff >= snapDistance)
                 {
-                    children ++;
+                    slot ++;
                 }
-                svHome.SmoothScrollTo (children * temp, 0);
+                svHome.SmoothScrollTo (slot * slotWidth, 0);
                 // Returning true on Up or Cancel consumes the release, so the scroll view's own
                 // fling does not fight the smooth scroll.
                 return true;

@@ -294,13 +294,13 @@ namespace com.cyrafen.mobile
 
                 Task.Factory.StartNew(() =>
                 {
-                    var notices = "";
+                    var seeMore = "";
                     // The flag is read again on the worker thread. If the user switched the layer
                     // off before the task started, the fetch is skipped.
                     if (showOffender)
                         if (offenders == null || offenders.Count == 0)
                         {
-                            offenders = Common.GetOffendersList(mapSearchText, mapLat, mapLong, Constants.RADIUS, ref notices);
+                            offenders = Common.GetOffendersList(mapSearchText, mapLat, mapLong, Constants.RADIUS, ref seeMore);
                         }
                 }).ContinueWith((Task t) =>
                 {
@@ -356,11 +356,11 @@ namespace com.cyrafen.mobile
 
                 Task.Factory.StartNew(() =>
                 {
-                    var notices = "";
+                    var seeMore = "";
                     if (showSchool)
                         if (schools == null || schools.Count == 0)
                         {
-                            schools = Common.GetSchoolList(mapSearchText, mapLat, mapLong, Constants.RADIUS, ref notices);
+                            schools = Common.GetSchoolList(mapSearchText, mapLat, mapLong, Constants.RADIUS, ref seeMore);
                         }
 
                 }).ContinueWith((Task t) =>
