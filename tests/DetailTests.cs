@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The summary's lists and detail screens (jobs 8 to 18), checked against what the stand-in
+	/// The summary's lists and detail screens, checked against what the stand-in
 	/// server's data set holds near the place searched, at the default radius of 2 miles.
 	/// </summary>
 	public class DetailTests : AppTest
